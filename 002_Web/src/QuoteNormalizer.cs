@@ -1,0 +1,20 @@
+using System.Text.RegularExpressions;
+
+/// <summary>
+/// Represents a normalizer which removes a pattern from the user agent string
+/// </summary>
+internal sealed class QuoteNormalizer : Normalizer
+{
+	private static readonly Regex _pattern = new Regex(
+		ResourceStrings.Get(1056161146),
+		RegexOptions.Compiled | RegexOptions.CultureInvariant);
+
+	/// <summary>
+	/// Normalizes the user agent string
+	/// </summary>
+	public string Apply(string userAgent)
+	{
+		// Every match of the pattern is removed; strings with no match are returned unchanged.
+		return _pattern.Replace(userAgent, string.Empty);
+	}
+}

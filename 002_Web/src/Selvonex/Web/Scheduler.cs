@@ -1,0 +1,133 @@
+using System;
+using System.Net;
+using System.Threading;
+using System.Web;
+using System.Web.Caching;
+
+namespace Selvonex.Web
+{
+    /// <summary>
+    /// Runs callbacks on a fixed interval by storing each task as a non-removable cache item whose
+    /// expiry triggers OnTaskRemoved, which runs the task and re-adds it.
+    /// </summary>
+    public static class Scheduler
+    {
+        #region Static Fields
+
+        private static string _serverUri;
+        private static bool isRunning;
+
+        #endregion Static Fields
+
+        #region Methods
+
+        private static void Schedule(ScheduledTask task)
+        {
+            DateTime expires = DateTime.Now;
+            EnsureKeepAlive();
+            if (HttpRuntime.Cache[task.Key] == null)
+            {
+                // Absolute expiry of now plus Minutes; the removal callback is the timer tick.
+                HttpRuntime.Cache.Add(task.Key, task, null, expires.AddMinutes((double)task.Minutes), Cache.NoSlidingExpiration, CacheItemPriority.NotRemovable, new CacheItemRemovedCallback(Scheduler.OnTaskRemoved));
+            }
+        }
+
+        private static void EnsureKeepAlive()
+        {
+            if (HttpContext.Current != null)
+            {
+                if (string.IsNullOrEmpty(_serverUri))
+                {
+                    // The base URI is taken from the first request seen, so scheduling needs an
+                    // HttpContext at least once.
+                    _serverUri = WebUtilities.GetServerBaseUri(HttpContext.Current.Request);
+                }
+                if (!isRunning)
+                {
+                    ThreadPool.QueueUserWorkItem(new WaitCallback(Scheduler.KeepAlive));
+                }
+            }
+        }
+
+        private static void KeepAlive(object state)
+        {
+            isRunning = true;
+            while (true)
+            {
+                // Every five minutes the site requests its own base URI so the application stays
+                // loaded and the cache timers keep firing.
+                Thread.Sleep(300000);
+                using (WebClient client = new WebClient())
+                {
+                    try
+                    {
+                        client.DownloadData(_serverUri);
+                    }
+                    catch (Exception)
+                    {
+                        // After a failed request the flag clears so the next Schedule queues
+                        // another loop, while this loop also keeps running.
+                        isRunning = false;
+                    }
+                }
+            }
+        }
+
+        private static void OnTaskRemoved(string key, object value, CacheItemRemovedReason reason)
+        {
+            ScheduledTask state = (ScheduledTask)value;
+            DateTime theDate = DateTime.Now;
+            // The callback runs only if the task's stored time is in the past; Expires then moves
+            // to now.
+            if (state.Expires < DateTime.Now)
+            {
+                if (state.Callback != null)
+                {
+                    state.Callback();
+                }
+                state.Expires = theDate;
+            }
+            // Rescheduled whatever the removal reason, so a task repeats for the life of the
+            // application.
+            Schedule(state);
+        }
+
+        public static void Run(int pMinutes, Action pCallbackMethod)
+        {
+            // Intervals under five minutes are refused.
+            if (pMinutes < 5)
+            {
+                throw new ArgumentOutOfRangeException(Resource.Exception_Scheduler_Minutes);
+            }
+            if (pCallbackMethod == null)
+            {
+                throw new ArgumentNullException(Resource.Exception_Scheduler_CallbackMethod);
+            }
+            ScheduledTask state = new ScheduledTask
+            {
+                Minutes = pMinutes,
+                Key = Guid.NewGuid().ToString(),
+                Callback = pCallbackMethod,
+                Expires = DateTime.Now
+            };
+            Schedule(state);
+        }
+        #endregion Methods
+
+        #region Internal Types
+
+        private sealed class ScheduledTask
+        {
+            #region Fields
+
+            public Action Callback;
+            public DateTime Expires;
+            public string Key;
+            public int Minutes;
+
+            #endregion Fields
+        }
+
+        #endregion Internal Types
+    }
+}
