@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Web;
 using System.Security.Permissions;
 using System.Security;
@@ -61,6 +62,22 @@ namespace Selvonex.Web
 			return attributeRegex.Replace(pText, "&amp;");
 		}
 
+
+		/// <summary>
+		/// Removes script and style blocks, the strip patterns and any remaining tags from the
+		/// text.
+		/// </summary>
+		public static string XssClean(string pText)
+		{
+			if (string.IsNullOrEmpty(pText))
+				return pText;
+			var text = scriptBlockRegex.Replace(pText, string.Empty);
+			text = styleBlockRegex.Replace(text, string.Empty);
+			foreach (Regex pattern in stripPatterns)
+				text = pattern.Replace(text, string.Empty);
+			return htmlTagRegex.Replace(text, string.Empty);
+		}
+
 		#endregion Utf<->XML conversions
 
 		#region GetCompressionMethod
@@ -80,6 +97,23 @@ namespace Selvonex.Web
 			}
 			var allEncodings = acceptEncoding.Split(',');
 			return GetCompressionMethodByKnownEncodings(allEncodings);
+		}
+
+		/// <summary>
+		/// Picks the compression for the encodings a client accepts: the first of gzip or deflate
+		/// in the client's order, none when it names neither. Quality values are ignored.
+		/// </summary>
+		public static CompressionMethod GetCompressionMethodByKnownEncodings(string[] pEncodings)
+		{
+			foreach (var encoding in pEncodings)
+			{
+				var name = encoding.Split(';')[0].Trim().ToLowerInvariant();
+				if (name == "gzip" || name == "x-gzip")
+					return CompressionMethod.GZip;
+				if (name == "deflate")
+					return CompressionMethod.Deflate;
+			}
+			return CompressionMethod.None;
 		}
 
 		#endregion GetCompressionMethod

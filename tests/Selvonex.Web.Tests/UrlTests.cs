@@ -1,0 +1,22 @@
+using System;
+using Selvonex.Web;
+using Xunit;
+
+public class UrlTests
+{
+    [Fact]
+    public void ParsesEditsAndWritesTheQuery()
+    {
+        var url = new Url(new Uri("http://example.test/path/page.aspx?a=1&&flag&amp;b=x+y&a=2"));
+        Assert.Equal("2", url["a"]);
+        Assert.Equal("flag", url["flag"]);
+        Assert.Equal("x y", url["b"]);
+        Assert.Null(url["missing"]);
+
+        url.AddPair("c", "3").AddPair("a", "4").RemovePair("flag");
+        url["d"] = "has space";
+
+        Assert.Equal("/path/page.aspx?a=4&b=x%20y&c=3&d=has%20space", url.ToString());
+        Assert.Equal("/path/page.aspx?a=4&amp;b=x%20y&amp;c=3&amp;d=has%20space", url.ToString(true));
+    }
+}
