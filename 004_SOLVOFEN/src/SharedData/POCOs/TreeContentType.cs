@@ -31,6 +31,16 @@ namespace SOLVOFEN.SharedData.POCOs {
 		/// the directory is not allowed for a certain extension
 		/// </summary>
 		[EnumMember]
-		Other
+		Other,
+		/// <summary>
+		/// the content type of the node is not known yet
+		/// </summary>
+		[EnumMember]
+		Undefined,
+		/// <summary>
+		/// the node is a file that also holds children
+		/// </summary>
+		[EnumMember]
+		FileAndFolder
 	}
 }

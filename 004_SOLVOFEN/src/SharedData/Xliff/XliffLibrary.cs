@@ -233,13 +233,13 @@ namespace SOLVOFEN.SharedData.Xliff
          }
 
       /// <summary>
-      /// Keys are the attribute name with its first four characters cut off. A repeated key throws
-      /// from Dictionary.Add.
+      /// Keys are the attribute name without its "altevia:" prefix. A repeated key throws from
+      /// Dictionary.Add.
       /// </summary>
       private static void AddAdditionalAttribute(XmlReader pXmlTextReader,
                                                  XliffGroup pXliffGroup)
          {
-         pXliffGroup.AdditionalAttributes.Add(pXmlTextReader.Name.Substring(4), pXmlTextReader.Value);
+         pXliffGroup.AdditionalAttributes.Add(pXmlTextReader.Name.Substring("altevia:".Length), pXmlTextReader.Value);
          }
       /// <summary>
       /// Stores the first text under the name; a repeated name throws from Dictionary.Add.
