@@ -39,6 +39,21 @@ namespace GPI.JsonRPC.Channels.Http
 
 		public void ProcessRequest( HttpContext pContext )
 		{
+			string body;
+			using( var reader = new StreamReader( pContext.Request.InputStream, pContext.Request.ContentEncoding ) )
+			{
+				body = reader.ReadToEnd();
+			}
+			pContext.Response.ContentType = "application/json";
+			pContext.Response.ContentEncoding = System.Text.Encoding.UTF8;
+			pContext.Response.Write( Answer( body ) );
+		}
+
+		/// <summary>
+		/// Runs the JSON-RPC request and gives the answer, a result or an error message.
+		/// </summary>
+		protected string Answer( string pRequest )
+		{
 			if( !_initialized )
 			{
 				Initialize();
@@ -49,12 +64,7 @@ namespace GPI.JsonRPC.Channels.Http
 			object answer;
 			try
 			{
-				string body;
-				using( var reader = new StreamReader( pContext.Request.InputStream, pContext.Request.ContentEncoding ) )
-				{
-					body = reader.ReadToEnd();
-				}
-				var request = JsonMapper.ToObject<JObject>( body );
+				var request = JsonMapper.ToObject<JObject>( pRequest );
 				id = request["id"];
 				answer = new { id, result = Invoke( (string)request["method"], request["params"] as JArray ?? new JArray() ) };
 			}
@@ -63,10 +73,7 @@ namespace GPI.JsonRPC.Channels.Http
 				var error = e is TargetInvocationException && e.InnerException != null ? e.InnerException : e;
 				answer = new { id, error = new { message = error.Message } };
 			}
-
-			pContext.Response.ContentType = "application/json";
-			pContext.Response.ContentEncoding = System.Text.Encoding.UTF8;
-			pContext.Response.Write( JsonMapper.ToJson( answer, false ) );
+			return JsonMapper.ToJson( answer, false );
 		}
 
 		private object Invoke( string pMethod, JArray pParams )

@@ -832,7 +832,7 @@ namespace Connector.Models
             return t;
         }
 
-        public override IEnumerable<string> GetContentList(string IdProject)
+        public IEnumerable<string> GetContentList(string IdProject)
         {
             List<string> t = new List<string>();
 
