@@ -41,8 +41,8 @@ namespace SOLVOFEN.WebClient
             if (!_configurationCache.ContainsKey(projectId)) return false;
             var current = _configurationCache[projectId];
             return current.Value != null
-                && current.Key.AuthorizationUsername.Equals(newConfiguration.AuthorizationUsername)
-                && current.Key.AuthorizationPassword.Equals(newConfiguration.AuthorizationPassword);
+                && string.Equals(current.Key.AuthorizationUsername, newConfiguration.AuthorizationUsername)
+                && string.Equals(current.Key.AuthorizationPassword, newConfiguration.AuthorizationPassword);
         }
 
         public IRpcMethods Create(ulong projectId, bool forceNewConnection = false, string solvofenServerEndPoint = null)

@@ -7,19 +7,21 @@ using GPI.JsonRPC;
 using AlmeFen.Models;
 using AlmeFen.Views;
 using SOLVOFEN.SharedData;
-using SOLVOFEN.Localization;
 using SOLVOFEN.WebClient;
 
+
+[assembly: log4net.Config.XmlConfigurator]
 
 namespace AlmeFen
 {
     public class MvcApplication : System.Web.HttpApplication
     {
         /// <summary>
-        /// Sets nothing up at startup; RouteConfig.RegisterRoutes is not called here.
+        /// Registers the routes of RouteConfig at startup.
         /// </summary>
         protected void Application_Start()
         {
+            RouteConfig.RegisterRoutes(RouteTable.Routes);
         }
     }
 }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using EPiServer.Core;
 using EPiServer.ServiceLocation;
 using EPiServer;
-using EPiServer.PlugIn;
 using log4net.Core;
 using SOLVOFEN.WebClient;
 

@@ -4,7 +4,6 @@ using EPiServer.DataAbstraction;
 using EPiServer.Security;
 using EPiServer.ServiceLocation;
 using EPiServer.Web;
-using EPiServer.Web.Routing;
 using AlmeFen.Models;
 using log4net.Layout;
 using System;

@@ -1,6 +1,5 @@
 using SOLVOFEN.WebClient;
 using SOLVOFEN.SharedData;
-using EPiServer.Framework.Cache;
 using Newtonsoft.Json;
 using EPiServer.DataAbstraction;
 using log4net;

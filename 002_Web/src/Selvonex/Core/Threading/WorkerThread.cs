@@ -1,15 +1,18 @@
-using System.Threading;
+using System.ComponentModel;
 
 namespace Selvonex.Core.Threading
 {
     /// <summary>
-    /// Runs DoWork with its arguments on a background thread of its own.
+    /// Runs DoWork with its arguments in the background through a BackgroundWorker, which keeps an
+    /// exception that escapes DoWork from ending the process.
     /// </summary>
     public abstract class WorkerThread<TArgs>
     {
         public void RunWorkerAsync(TArgs arguments)
         {
-            new Thread(() => this.DoWork(arguments)) { IsBackground = true }.Start();
+            var worker = new BackgroundWorker();
+            worker.DoWork += (sender, e) => this.DoWork((TArgs)e.Argument);
+            worker.RunWorkerAsync(arguments);
         }
 
         protected abstract void DoWork(TArgs arguments);

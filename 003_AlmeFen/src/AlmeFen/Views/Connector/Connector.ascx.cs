@@ -1,6 +1,5 @@
 using EPiServer.Core;
 using System.IO;
-using EPiServer.Logging;
 using System.Web.UI;
 using System.Web;
 using System;

@@ -1,5 +1,4 @@
 using GPI.JsonRPC.Channels.Http;
-using SOLVOFEN.Extensions;
 using System.Web;
 
 using System.Web.UI;

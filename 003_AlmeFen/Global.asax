@@ -1,0 +1,1 @@
+<%@ Application Inherits="AlmeFen.MvcApplication" Language="C#" %>

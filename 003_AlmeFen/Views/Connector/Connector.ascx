@@ -1,0 +1,2 @@
+<%@ Control Language="C#" Inherits="AlmeFen.Views.Connector.Connector" %>
+<div id="solvofen-connector">Translation Services Connector</div>

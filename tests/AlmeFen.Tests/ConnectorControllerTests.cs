@@ -1,0 +1,57 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using AlmeFen.Controllers;
+using AlmeFen.Models;
+using Connector.Models;
+using Xunit;
+
+[Collection("cms")]
+public class ConnectorControllerTests
+{
+    public ConnectorControllerTests(CmsSite site)
+    {
+        CmsSite.SignIn();
+    }
+
+    [Fact]
+    public void Settings_AreSavedReadAndDeleted()
+    {
+        var controller = new ConnectorController();
+        controller.SaveConnectorSettings(new SettingsModel { AuthorizationToken = "token", SolvofenServerEndPoint = "http://127.0.0.1:1/rpc.axd", PublishSetting = GPIPublishSetting.PublishOnlyBlocks });
+        controller.SaveConnectorSettings(new SettingsModel { AuthorizationToken = "", SolvofenServerEndPoint = "" });
+
+        var saved = (SettingsModel)controller.GetConnectorSettings().Data;
+        Assert.Equal("token", saved.AuthorizationToken);
+        Assert.Equal("http://127.0.0.1:1/rpc.axd", saved.SolvofenServerEndPoint);
+        Assert.Equal(GPIPublishSetting.PublishOnlyBlocks, saved.PublishSetting);
+        Assert.Contains("listQuotesScreen", ConnectorModels.CheckAuthenticationSettings());
+
+        controller.DeleteConnectorSettings();
+        Assert.Null(((SettingsModel)controller.GetConnectorSettings().Data).AuthorizationToken);
+        Assert.Contains("modalMessageConfigError_tpl", ConnectorModels.CheckAuthenticationSettings());
+    }
+
+    [Fact]
+    public void GetLogEntries_GivesAllEntriesOrThoseOfTheLastDays()
+    {
+        File.AppendAllText(CmsSite.LogFile, new DateTime(2020, 1, 2, 3, 4, 5) + " -- an old entry" + Environment.NewLine);
+        ConnectorModels.Log("a new entry");
+        var controller = new ConnectorController();
+
+        var all = (IEnumerable<string>)controller.GetLogEntries().Data;
+        Assert.Contains(all, e => e.EndsWith(" -- an old entry"));
+        Assert.Contains(all, e => e.EndsWith(" -- a new entry"));
+
+        var recent = (IEnumerable<string>)controller.GetLogEntries(2).Data;
+        Assert.DoesNotContain(recent, e => e.EndsWith(" -- an old entry"));
+        Assert.Contains(recent, e => e.EndsWith(" -- a new entry"));
+    }
+
+    [Fact]
+    public void GetRelatedContent_NamesTheContentAPageUses()
+    {
+        Assert.Equal(new[] { "20 - Contact teaser", "21 - Spring sale" }, (IEnumerable<string>)new ConnectorController().GetRelatedContent(5).Data);
+        Assert.Empty((IEnumerable<string>)new ConnectorController().GetRelatedContent(6).Data);
+    }
+}
