@@ -16,8 +16,8 @@ pkill -f fastcgi-mono-server4 || true
 
 dotnet build Backend.sln -v q -nologo > /tmp/almefen-build.log
 export MONO_IOMAP=all
-(cd stubs/SolvofenServer/bin/Debug/net48 && nohup mono SolvofenServer.exe "$SERVER_PORT" > /tmp/almefen-server.log 2>&1 &)
-nohup fastcgi-mono-server4 /applications=/:"$SITE" /socket=tcp:127.0.0.1:"$FASTCGI_PORT" > /tmp/almefen-fastcgi.log 2>&1 &
+(cd stubs/SolvofenServer/bin/Debug/net48; nohup mono SolvofenServer.exe "$SERVER_PORT" < /dev/null > /tmp/almefen-server.log 2>&1 &)
+nohup fastcgi-mono-server4 /applications=/:"$SITE" /socket=tcp:127.0.0.1:"$FASTCGI_PORT" < /dev/null > /tmp/almefen-fastcgi.log 2>&1 &
 
 cat > /tmp/almefen-nginx.conf <<CONF
 worker_processes 1;
@@ -38,7 +38,7 @@ http {
   }
 }
 CONF
-nginx -c /tmp/almefen-nginx.conf
+nginx -c /tmp/almefen-nginx.conf < /dev/null > /dev/null 2>&1
 
 for i in $(seq 1 60); do
   grep -q Listening /tmp/almefen-server.log 2>/dev/null && curl -s -o /dev/null "http://127.0.0.1:$SITE_PORT/" && break
