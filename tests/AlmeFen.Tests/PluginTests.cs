@@ -31,13 +31,13 @@ public class PluginTests
     }
 
     /// <summary>
-    /// A package with page 6 below page 5, and block 21 in the folder 22.
+    /// A package of block 21 in the folder 22 and of the given pages among 5 and its child 6.
     /// </summary>
-    private static TreeNode[] Package(string page = "6")
+    private static TreeNode[] Package(params string[] pages)
     {
         return new[]
         {
-            Node("Pages", TreeContentType.Mixed, false, Node("5", TreeContentType.FileAndFolder, page == "5", Node("6", TreeContentType.File, page == "6"))),
+            Node("Pages", TreeContentType.Mixed, false, Node("5", TreeContentType.FileAndFolder, pages.Contains("5"), Node("6", TreeContentType.File, pages.Contains("6")))),
             Node("Blocks", TreeContentType.Mixed, false, Node("22", TreeContentType.Folder, false, Node("21", TreeContentType.File, true)))
         };
     }
@@ -98,7 +98,7 @@ public class PluginTests
     {
         var plugin = _site.Plugin();
         var quote = plugin.CreateQuote(1, "Trees", "", "en", new[] { "sv" }, "admin");
-        plugin.ModifyPackageFiles(1, quote.ID, "admin", Package());
+        plugin.ModifyPackageFiles(1, quote.ID, "admin", Package("6"));
 
         var roots = plugin.ListPackageFiles(1, quote.ID).ToList();
         var pages = roots.Single(r => r.ID == "Pages").Children;
@@ -119,6 +119,11 @@ public class PluginTests
         var contents = plugin.GetContentList(1, quote.ID).Cast<IContentInfo>().ToList();
         Assert.Equal(new[] { "6", "21" }, contents.Select(c => c.ID));
         Assert.Equal(new[] { "Page", "Block" }, contents.Select(c => c.ContentType));
+
+        plugin.ModifyPackageFiles(1, quote.ID, "admin", Package("5", "6"));
+        var home = plugin.ListPackageFiles(1, quote.ID).Single(r => r.ID == "Pages").Children.Single();
+        Assert.True(home.Selected);
+        Assert.Null(home.Status);
     }
 
     [Fact]

@@ -1,2 +1,3 @@
 <%@ Control Language="C#" Inherits="AlmeFen.Views.Connector.Connector" %>
-<div id="solvofen-connector">Translation Services Connector</div>
+<%@ Register TagPrefix="solvofen" TagName="TSConnector" Src="~/Views/Connector/TSConnector.ascx" %>
+<solvofen:TSConnector ID="TSConnector" runat="server" />

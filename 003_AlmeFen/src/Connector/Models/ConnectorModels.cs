@@ -554,7 +554,7 @@ namespace Connector.Models
                     foreach (var nodes in pictureNode.Children)
                     {
                         
-                        nodes.Status = ((nodes.Selected || selectedPartiallyNodes.Contains(nodes.ID) != true) ? null : "Partially");
+                        nodes.Status = ((selectedNodes.Contains(nodes.ID) || selectedPartiallyNodes.Contains(nodes.ID) != true) ? null : "Partially");
                     }
                 }
             }
