@@ -81,6 +81,8 @@ public class XliffTests
         Assert.Equal("<html><p>a<br /></p></html>", XliffGroup.LoadHtml("g", "<p>a<br></p>").Value);
         Assert.Equal("<html><p>one</p><p>two &amp; three</p></html>", XliffGroup.LoadHtml("g", "<p>one<p>two &amp; three").Value);
         Assert.Equal("<html></html>", XliffGroup.LoadHtml("g", "").Value);
+        Assert.Equal("<html><p>a\u00A0b © &lt;c&gt;</p></html>", XliffGroup.LoadHtml("g", "<p>a&nbsp;b &copy; &lt;c&gt;</p>").Value);
+        Assert.Equal("<html><body><p>x</p></body></html>", XliffGroup.LoadHtml("g", "<!DOCTYPE html><html><body><p>x</p></body></html>").Value);
     }
 
     [Fact]
