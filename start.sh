@@ -1,7 +1,7 @@
 #!/usr/bin/env bash
 # Starts the translation server stand-in and the site (nginx in front of mono-fastcgi-server4),
 # both on 127.0.0.1. Ports: SITE_PORT (8080), SERVER_PORT (8090), FASTCGI_PORT (9000).
-# Logs go to /tmp/almefen-*.log. ./start.sh stop stops them.
+# Logs go to /tmp/almefen-*.log, their pids to /tmp/almefen-*.pid. ./start.sh stop stops them.
 set -euo pipefail
 cd "$(dirname "$0")"
 SITE_PORT=${SITE_PORT:-8080}
@@ -9,15 +9,18 @@ SERVER_PORT=${SERVER_PORT:-8090}
 FASTCGI_PORT=${FASTCGI_PORT:-9000}
 SITE="$PWD/003_AlmeFen"
 
-pkill -f SolvofenServer.exe || true
-pkill -f fastcgi-mono-server4 || true
+for pid in /tmp/almefen-server.pid /tmp/almefen-fastcgi.pid; do
+  [ -f $pid ] && kill "$(cat $pid)" 2>/dev/null || true
+  rm -f $pid
+done
 [ -f /tmp/almefen-nginx.pid ] && nginx -c /tmp/almefen-nginx.conf -s stop 2>/dev/null || true
 [ "${1:-}" = stop ] && exit 0
 
 dotnet build Backend.sln -v q -nologo > /tmp/almefen-build.log
 export MONO_IOMAP=all
-(cd stubs/SolvofenServer/bin/Debug/net48; nohup mono SolvofenServer.exe "$SERVER_PORT" < /dev/null > /tmp/almefen-server.log 2>&1 &)
+(cd stubs/SolvofenServer/bin/Debug/net48; nohup mono SolvofenServer.exe "$SERVER_PORT" < /dev/null > /tmp/almefen-server.log 2>&1 & echo $! > /tmp/almefen-server.pid)
 nohup fastcgi-mono-server4 /applications=/:"$SITE" /socket=tcp:127.0.0.1:"$FASTCGI_PORT" < /dev/null > /tmp/almefen-fastcgi.log 2>&1 &
+echo $! > /tmp/almefen-fastcgi.pid
 
 cat > /tmp/almefen-nginx.conf <<CONF
 worker_processes 1;

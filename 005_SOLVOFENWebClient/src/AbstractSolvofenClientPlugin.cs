@@ -269,7 +269,7 @@ namespace SOLVOFEN.WebClient
         /// <returns>A RemoteQuote corresponding to the created quote.</returns>
         public virtual RemoteQuote CreateQuote(ulong projectId, string quoteName, string quoteComments, string sourceLanguage, IEnumerable<string> languages, string userName)
         {
-            return RemoteConnection.Create(projectId).CreateQuote(projectId, HttpUtility.HtmlEncode(StringUtils.HtmlEncode(quoteName)), HttpUtility.HtmlEncode(StringUtils.HtmlEncode(quoteComments)), sourceLanguage, languages, userName);
+            return RemoteConnection.Create(projectId).CreateQuote(projectId, StringUtils.HtmlEncode(quoteName), StringUtils.HtmlEncode(quoteComments), sourceLanguage, languages, userName);
         }
 
         /// <summary>

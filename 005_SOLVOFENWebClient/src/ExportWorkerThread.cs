@@ -204,7 +204,10 @@ namespace SOLVOFEN.WebClient
                         lock (_synLock)
                         {
                             if (seenIds.ContainsKey(nodeId))
+                            {
+                                cachedDocument = null;
                                 continue;
+                            }
 
                             var currentDocument = cachedDocument ?? exportWorkerThreadArguments.Plugin.GetRemoteDocument(keyValuePair.Key, nodeId, workerContext);
                             // Cleared at once so a stale look-ahead is never reused for a later

@@ -4,6 +4,10 @@ using System.IO;
 using AlmeFen.Controllers;
 using AlmeFen.Models;
 using Connector.Models;
+using EPiServer;
+using EPiServer.Core;
+using EPiServer.DataAccess;
+using EPiServer.ServiceLocation;
 using Xunit;
 
 [Collection("cms")]
@@ -53,5 +57,13 @@ public class ConnectorControllerTests
     {
         Assert.Equal(new[] { "20 - Contact teaser", "21 - Spring sale" }, (IEnumerable<string>)new ConnectorController().GetRelatedContent(5).Data);
         Assert.Empty((IEnumerable<string>)new ConnectorController().GetRelatedContent(6).Data);
+
+        var repository = ServiceLocator.Current.GetInstance<IContentRepository>();
+        var news = repository.Get<ContentData>(new ContentReference(7));
+        var hero = new BlockData();
+        hero.Property.Add(new PropertyData("Text", PropertyDataType.LongString, typeof(XhtmlString), new XhtmlString("<div data-contentlink=\"20\"></div>")));
+        news.Property.Add(new PropertyData("Hero", PropertyDataType.Block, typeof(BlockData), hero));
+        repository.Save(news, SaveAction.Publish);
+        Assert.Equal(new[] { "20 - Contact teaser" }, (IEnumerable<string>)new ConnectorController().GetRelatedContent(7).Data);
     }
 }

@@ -79,8 +79,9 @@ public class PluginTests
     public void Quotes_AreCreatedListedClosedAndDeleted()
     {
         var plugin = _site.Plugin();
-        var quote = plugin.CreateQuote(1, "Autumn", "Soon", "en", new[] { "sv" }, "admin");
+        var quote = plugin.CreateQuote(1, "Garden & terrace", "Soon", "en", new[] { "sv" }, "admin");
         Assert.Equal(TranslationStatus.QuoteOpen, plugin.ListQuotes(1).Single(q => q.ID == quote.ID).Status);
+        Assert.Equal("Garden &amp; terrace", plugin.ListQuotes(1).Single(q => q.ID == quote.ID).Name);
 
         plugin.CloseQuote(1, quote.ID, "admin");
         Assert.Equal(TranslationStatus.ProjectClosed, plugin.ListQuotes(1).Single(q => q.ID == quote.ID).Status);
@@ -134,12 +135,12 @@ public class PluginTests
         plugin.ModifyPackageFiles(1, quote.ID, "admin", new TreeNode[0]);
         Assert.Throws<RemotingException>(() => plugin.SendQuoteToGpms(1, quote.ID, "admin", false));
 
-        plugin.ModifyPackageFiles(1, quote.ID, "admin", Package("5"));
+        plugin.ModifyPackageFiles(1, quote.ID, "admin", Package("5", "6").Reverse());
         plugin.SendQuoteToGpms(1, quote.ID, "admin", false);
         CmsSite.Wait(() => plugin.ListQuotes(1).Single(q => q.ID == quote.ID).Status == TranslationStatus.ProjectCompleted);
 
         var documents = plugin.RemoteConnection.Create(1).ListDocuments(quote.ID).ToList();
-        Assert.Equal(new[] { "20", "21", "5" }, documents.Select(d => d.ID).OrderBy(id => id));
+        Assert.Equal(new[] { "20", "21", "5", "6" }, documents.Select(d => d.ID).OrderBy(id => id));
         var xliff = new XmlDocument();
         xliff.LoadXml(Encoding.UTF8.GetString(documents.Single(d => d.ID == "5").Contents));
         var names = new XmlNamespaceManager(xliff.NameTable);

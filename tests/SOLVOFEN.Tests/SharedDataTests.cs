@@ -29,6 +29,7 @@ public class SharedDataTests
     {
         Assert.Equal("a\tb\nc", "a\u0001\tb\nc\u0008".CleanInvalidXmlChars());
         Assert.Equal("ab", "a\u0002b\uFFFE".SanitizeXmlString());
+        Assert.Equal("Sommar \U0001F600 \U00020000", "Sommar \U0001F600 \U00020000".SanitizeXmlString());
         Assert.Null(((string)null).SanitizeXmlString());
         Assert.Equal("&lt;a href=&quot;x&quot;&gt;", "<a href=\"x\">".HtmlEncode());
         Assert.Equal("<a>", "&lt;a&gt;".HtmlDecode());

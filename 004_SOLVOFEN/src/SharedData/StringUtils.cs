@@ -52,7 +52,7 @@ namespace SOLVOFEN.SharedData
                          return true;
                     if (character >= 0xE000 && character <= 0xFFFD)
                         return true;
-                    return character >= 0x10000 && character <= 0x10FFFF;
+                    return char.IsSurrogate(character);
             }
         }
     }

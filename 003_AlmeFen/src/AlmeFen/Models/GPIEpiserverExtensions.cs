@@ -240,13 +240,12 @@ namespace AlmeFen.Models
             }
             else if (property.Value != null && (property.Value.GetType().IsSubclassOf(typeof(BlockData)) || property.Value.GetType() == typeof(BlockData)))
             {
-                // Block properties are searched recursively; withName is not passed down, so
-                // nested entries are always bare ids.
+                // Block properties are searched recursively.
                 var subList = new List<string>();
                 BlockData blockData = (BlockData)property.Value;
                 foreach (PropertyData prop in blockData.Property)
                 {
-                    subList.AddRange(prop.GetUsedContentIds(sourceLanguage));
+                    subList.AddRange(prop.GetUsedContentIds(sourceLanguage, withName));
                 }
 
                 if (subList.Count > 0)
