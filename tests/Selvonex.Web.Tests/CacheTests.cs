@@ -3,6 +3,7 @@ using System.Web;
 using Selvonex.Web.Caching;
 using Xunit;
 
+[Collection("runtime cache")]
 public class CacheTests
 {
     [Fact]

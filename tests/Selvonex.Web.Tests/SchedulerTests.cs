@@ -5,6 +5,7 @@ using System.Web;
 using Selvonex.Web;
 using Xunit;
 
+[Collection("runtime cache")]
 public class SchedulerTests
 {
     [Fact]

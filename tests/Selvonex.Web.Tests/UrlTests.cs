@@ -18,5 +18,11 @@ public class UrlTests
 
         Assert.Equal("/path/page.aspx?a=4&b=x%20y&c=3&d=has%20space", url.ToString());
         Assert.Equal("/path/page.aspx?a=4&amp;b=x%20y&amp;c=3&amp;d=has%20space", url.ToString(true));
+
+        Assert.Equal("/s?q=tom%20%26%20jerry&lang=c%2B%2B", new Url(new Uri("http://shop.test/s")).AddPair("q", "tom & jerry").AddPair("lang", "c++").ToString());
+        var read = new Url(new Uri("http://shop.test/s?q=a%2Bb&token=YWJjZA==&a=b=c"));
+        Assert.Equal("a+b", read["q"]);
+        Assert.Equal("YWJjZA==", read["token"]);
+        Assert.Equal("b=c", read["a"]);
     }
 }

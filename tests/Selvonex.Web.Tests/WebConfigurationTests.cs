@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Threading;
 using Selvonex.Web;
 using Xunit;
 
@@ -8,6 +9,7 @@ public class SampleSettings : WebConfiguration<SampleSettings>
     public string Name = "default";
 }
 
+[Collection("runtime cache")]
 public class WebConfigurationTests
 {
     private static string ConfigFile(string name)
@@ -42,5 +44,8 @@ public class WebConfigurationTests
         settings.Save();
         Assert.True(File.Exists(ConfigFile(name)));
         Assert.Throws<ArgumentNullException>(() => SampleSettings.Instance(""));
+
+        File.WriteAllText(ConfigFile(name), "<SampleSettings><Name>written later</Name></SampleSettings>");
+        Assert.True(SpinWait.SpinUntil(() => SampleSettings.Instance(name).Name == "written later", 10000));
     }
 }

@@ -42,5 +42,6 @@ public class WebUtilitiesTests
         const string text = "a &lt;b&gt; &amp; &quot;c&quot; &apos;d&apos; &unknown; & e";
         Assert.Equal("a <b> & \"c\" 'd' &unknown; & e", text.EntitiesToUtf());
         Assert.Equal(text, text.EntitiesToUtf(true));
+        Assert.Equal("show &lt;b&gt;", "show &amp;lt;b&amp;gt;".EntitiesToUtf());
     }
 }

@@ -29,6 +29,10 @@ namespace Selvonex.Web
             {
                 // Absolute expiry of now plus Minutes; the removal callback is the timer tick.
                 HttpRuntime.Cache.Add(task.Key, task, null, expires.AddMinutes((double)task.Minutes), Cache.NoSlidingExpiration, CacheItemPriority.NotRemovable, new CacheItemRemovedCallback(Scheduler.OnTaskRemoved));
+                // Mono's cache stops its expiry timer once no entry is left to expire and then
+                // expires an entry only when it is read, so the task reads its entry every
+                // interval until it is removed.
+                task.Timer = new Timer(key => HttpRuntime.Cache.Get((string)key), task.Key, TimeSpan.FromMinutes(task.Minutes), TimeSpan.FromMinutes(task.Minutes));
             }
         }
 
@@ -76,6 +80,7 @@ namespace Selvonex.Web
         private static void OnTaskRemoved(string key, object value, CacheItemRemovedReason reason)
         {
             ScheduledTask state = (ScheduledTask)value;
+            state.Timer.Dispose();
             DateTime theDate = DateTime.Now;
             // The callback runs only if the task's stored time is in the past; Expires then moves
             // to now.
@@ -88,8 +93,8 @@ namespace Selvonex.Web
                 state.Expires = theDate;
             }
             // Rescheduled whatever the removal reason, so a task repeats for the life of the
-            // application.
-            Schedule(state);
+            // application; from the thread pool, as the cache may call back while it is locked.
+            ThreadPool.QueueUserWorkItem(_ => Schedule(state));
         }
 
         public static void Run(int pMinutes, Action pCallbackMethod)
@@ -124,6 +129,7 @@ namespace Selvonex.Web
             public DateTime Expires;
             public string Key;
             public int Minutes;
+            public Timer Timer;
 
             #endregion Fields
         }

@@ -38,11 +38,11 @@ namespace Selvonex.Web
             string[] strArray = pUri.Query.TrimStart(_urlSplitChar).Split(_urlSplitPath, StringSplitOptions.RemoveEmptyEntries);
             foreach (string str in strArray)
             {
-                string[] strArray2 = str.Split(new char[] { '=' });
+                string[] strArray2 = str.Split(new char[] { '=' }, 2);
                 string key = strArray2[0];
-                // A piece without exactly one '=' uses the key as its value, so "?flag" gives
-                // flag=flag and "a=b=c" gives a=a.
-                string str3 = (strArray2.Length == 2) ? HttpUtility.UrlDecode(strArray2[1]).Replace('+', ' ') : key;
+                // A piece without '=' uses the key as its value, so "?flag" gives flag=flag; the
+                // value runs from the first '=', so "a=b=c" gives a="b=c".
+                string str3 = (strArray2.Length == 2) ? HttpUtility.UrlDecode(strArray2[1]) : key;
                 // Strips an "amp;" prefix left by HTML-encoded ampersands, so "&amp;x=1" yields
                 // key x; the key itself must be longer than those four characters.
                 if ((key.Length > 4) && key.Substring(0, 4).Equals("amp;", StringComparison.OrdinalIgnoreCase))
@@ -155,9 +155,9 @@ namespace Selvonex.Web
         private string FormatPair(string pKey)
         {
             string format = "{0}={1}";
-            // UrlPathEncode is path-style encoding; it does not escape '&' or '=' inside keys or
-            // values.
-            return string.Format(format, HttpUtility.UrlPathEncode(pKey), HttpUtility.UrlPathEncode(this._pair[pKey]));
+            // Keys are path-style encoded (UrlPathEncode leaves '&' and '=' as they are); values
+            // are escaped fully, a space as %20.
+            return string.Format(format, HttpUtility.UrlPathEncode(pKey), Uri.EscapeDataString(this._pair[pKey] ?? string.Empty));
         }
         #endregion Methods
     }

@@ -72,13 +72,13 @@ namespace Selvonex.Web
                 }
                 catch (Exception)
                 {
-                    // On any read or parse failure a default instance is cached as not removable
-                    // and with no file dependency, so later file changes are not picked up; Save
-                    // writes to the same path.
+                    // On any read or parse failure a default instance is cached as not removable,
+                    // with the same file dependency, so a file that appears or is mended later is
+                    // read; Save writes to the same path.
                     T theT = new T();
                     theT.m_file = fullPath;
                     T local = theT;
-                    HttpRuntime.Cache.Add(configurationLocation, local, null, Cache.NoAbsoluteExpiration, Cache.NoSlidingExpiration, CacheItemPriority.NotRemovable, null);
+                    HttpRuntime.Cache.Add(configurationLocation, local, new CacheDependency(fullPath), Cache.NoAbsoluteExpiration, Cache.NoSlidingExpiration, CacheItemPriority.NotRemovable, null);
                 }
             }
             // Re-read from the cache rather than the local variable, so a concurrent loader's

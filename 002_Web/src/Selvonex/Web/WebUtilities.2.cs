@@ -50,7 +50,7 @@ namespace Selvonex.Web
 			}
 			// ReSharper disable once InvertIf
 			if (!pInputIsXml)
-				return pText.Replace(@"&amp;", "&").Replace(@"&lt;", "<").Replace(@"&gt;", ">").Replace(@"&quot;", "\"").Replace(@"&apos;", "'");
+				return pText.Replace(@"&lt;", "<").Replace(@"&gt;", ">").Replace(@"&quot;", "\"").Replace(@"&apos;", "'").Replace(@"&amp;", "&");
 			return pText;
 		}
 
