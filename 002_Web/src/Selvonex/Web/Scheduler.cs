@@ -79,7 +79,13 @@ namespace Selvonex.Web
 
         private static void OnTaskRemoved(string key, object value, CacheItemRemovedReason reason)
         {
-            ScheduledTask state = (ScheduledTask)value;
+            // The cache may call back while it is locked, so the tick, callback and re-add
+            // included, runs on the thread pool.
+            ThreadPool.QueueUserWorkItem(_ => Tick((ScheduledTask)value));
+        }
+
+        private static void Tick(ScheduledTask state)
+        {
             state.Timer.Dispose();
             DateTime theDate = DateTime.Now;
             // The callback runs only if the task's stored time is in the past; Expires then moves
@@ -93,8 +99,8 @@ namespace Selvonex.Web
                 state.Expires = theDate;
             }
             // Rescheduled whatever the removal reason, so a task repeats for the life of the
-            // application; from the thread pool, as the cache may call back while it is locked.
-            ThreadPool.QueueUserWorkItem(_ => Schedule(state));
+            // application.
+            Schedule(state);
         }
 
         public static void Run(int pMinutes, Action pCallbackMethod)
