@@ -1,6 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using System.Web;
+using System.Web.Mvc;
+using System.Web.Routing;
 using AlmeFen.Controllers;
 using AlmeFen.Models;
 using Connector.Models;
@@ -31,6 +36,10 @@ public class ConnectorControllerTests
         Assert.Equal(GPIPublishSetting.PublishOnlyBlocks, saved.PublishSetting);
         Assert.Contains("listQuotesScreen", ConnectorModels.CheckAuthenticationSettings());
 
+        var get = new HttpContextWrapper(new HttpContext(new HttpRequest("", "http://127.0.0.1/Connector/DeleteConnectorSettings", ""), new HttpResponse(TextWriter.Null)));
+        Assert.False(new ControllerActionInvoker().InvokeAction(new ControllerContext(get, new RouteData(), controller), "DeleteConnectorSettings"));
+        Assert.Equal("token", ((SettingsModel)controller.GetConnectorSettings().Data).AuthorizationToken);
+
         controller.DeleteConnectorSettings();
         Assert.Null(((SettingsModel)controller.GetConnectorSettings().Data).AuthorizationToken);
         Assert.Contains("modalMessageConfigError_tpl", ConnectorModels.CheckAuthenticationSettings());
@@ -41,15 +50,29 @@ public class ConnectorControllerTests
     {
         File.AppendAllText(CmsSite.LogFile, new DateTime(2020, 1, 2, 3, 4, 5) + " -- an old entry" + Environment.NewLine);
         ConnectorModels.Log("a new entry");
+        var loaded = "loaded " + Guid.NewGuid();
+        Parallel.For(0, 200, i => AlmeFen.Views.Connector.Connector.Log(loaded));
         var controller = new ConnectorController();
 
         var all = (IEnumerable<string>)controller.GetLogEntries().Data;
         Assert.Contains(all, e => e.EndsWith(" -- an old entry"));
         Assert.Contains(all, e => e.EndsWith(" -- a new entry"));
+        Assert.Equal(200, all.Count(e => e.EndsWith(loaded)));
 
         var recent = (IEnumerable<string>)controller.GetLogEntries(2).Data;
         Assert.DoesNotContain(recent, e => e.EndsWith(" -- an old entry"));
         Assert.Contains(recent, e => e.EndsWith(" -- a new entry"));
+
+        var log = File.ReadAllText(CmsSite.LogFile);
+        File.AppendAllText(CmsSite.LogFile, "   at Page.Load() -- no date" + Environment.NewLine);
+        try
+        {
+            Assert.Empty((IEnumerable<string>)controller.GetLogEntries().Data);
+        }
+        finally
+        {
+            File.WriteAllText(CmsSite.LogFile, log);
+        }
     }
 
     [Fact]

@@ -17,8 +17,14 @@ public class ConnectorSettingsTests
         Assert.Equal(ServerProcess.Token(2), settings.AuthorizationToken);
         Assert.Equal("intranet", settings.AuthorizationUsername);
 
+        settings.ImageExportEnabled = "1";
+        settings.ExportRelatedItems = "1";
+        settings.LanguageFixMappings = "en_US=de_DE";
         var copy = new ConnectorSettings(settings) { FtpHost = "ftp.example" };
         Assert.Equal(2UL, copy.ProjectId);
         Assert.Equal("", settings.FtpHost);
+        Assert.True(copy.IsImageExportEnabled);
+        Assert.True(copy.IsExportRelatedItemsEnabled);
+        Assert.Equal("de-DE", Assert.Single(copy.LanguageXlts).TargetId);
     }
 }

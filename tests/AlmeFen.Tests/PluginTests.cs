@@ -157,6 +157,10 @@ public class PluginTests
         Assert.Equal("[sv] About us", ((EPiServer.SpecializedProperties.LinkItemCollection)home.Property["RelatedLinks"].Value)[0].Text);
         Assert.Equal(new[] { "[sv] furniture", "design" }, (string[])home.Property["Keywords"].Value);
         Assert.Equal("<div data-contentlink=\"21\"></div>", Text(home, "MainContentArea"));
+
+        var context = WorkerContext.CreateContext();
+        context.SetValue("CurrentQuote", quote);
+        Assert.ThrowsAny<Exception>(() => plugin.SetRemoteDocument(new RemoteDocument("999", "Page", "<missing />") { Language = "sv" }, context));
     }
 
     [Fact]

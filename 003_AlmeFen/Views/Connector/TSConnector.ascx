@@ -7,6 +7,7 @@
     <div id="packageDetailsScreen" class="selvonex-screen"></div>
     <div id="logScreen" class="selvonex-screen"></div>
     <div id="selvonex-modal"></div>
+    <%= Html.AntiForgeryToken() %>
     <div id="modalMessageConfigError_tpl" class="selvonex-template">
         <h2 data-label="ConfigurationErrorTitle"></h2>
         <p data-label="ConfigurationErrorBody"></p>

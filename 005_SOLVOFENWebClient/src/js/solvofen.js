@@ -148,7 +148,7 @@ window.selvonex = (function ($) {
                         action('GetConnectorSettings', null, 'GET').done(show).fail(failed);
                     }),
                     button('Delete', function () {
-                        action('DeleteConnectorSettings', null, 'GET').then(init).done(function () {
+                        action('DeleteConnectorSettings', { __RequestVerificationToken: $('#selvonex input[name=__RequestVerificationToken]').val() }).then(init).done(function () {
                             show(null);
                             $('#selvonex-configuration-state').text(label('Delete'));
                         }).fail(failed);

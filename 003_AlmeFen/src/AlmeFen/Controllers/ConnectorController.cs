@@ -37,21 +37,24 @@ namespace AlmeFen.Controllers
 
             var logFile = Path.Combine(HttpRuntime.AppDomainAppPath, @"modules\AlmeFen\App_Data\EPiServerHelper_Log.txt").ToString();
 
-            if (!System.IO.File.Exists(logFile))
+            lock (ConnectorModels.LogFileLock)
             {
-                // Create a file to write to.
-                using (StreamWriter sw = System.IO.File.CreateText(logFile))
+                if (!System.IO.File.Exists(logFile))
                 {
-                    sw.WriteLine((DateTime.Now) + " -- " + msg);
+                    // Create a file to write to.
+                    using (StreamWriter sw = System.IO.File.CreateText(logFile))
+                    {
+                        sw.WriteLine((DateTime.Now) + " -- " + msg);
+                    }
                 }
-            }
-            else
-            {
-                // This text is always added, making the file longer over time
-                // if it is not deleted.
-                using (StreamWriter sw = System.IO.File.AppendText(logFile))
+                else
                 {
-                    sw.WriteLine((DateTime.Now) + " -- " + msg);
+                    // This text is always added, making the file longer over time
+                    // if it is not deleted.
+                    using (StreamWriter sw = System.IO.File.AppendText(logFile))
+                    {
+                        sw.WriteLine((DateTime.Now) + " -- " + msg);
+                    }
                 }
             }
         }
@@ -96,7 +99,8 @@ namespace AlmeFen.Controllers
         }
 
 
-        [HttpGet]
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public void DeleteConnectorSettings()
         {
             ConnectorModels.DeleteSettings();

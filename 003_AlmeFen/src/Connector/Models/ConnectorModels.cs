@@ -37,6 +37,12 @@ namespace Connector.Models
         static IEnumerable<IContent> globalBlocksFolder = null;
 
         /// <summary>
+        /// Every writer of the connector's log file takes this lock, so requests on other threads
+        /// never open the file at the same time.
+        /// </summary>
+        internal static readonly object LogFileLock = new object();
+
+        /// <summary>
         /// Each line is written as "&lt;DateTime.Now&gt; -- &lt;msg&gt;". GetLog splits on the
         /// first " -- " and parses the prefix with DateTime.Parse, so the separator and the date
         /// format must stay in step with that reader.
@@ -47,20 +53,23 @@ namespace Connector.Models
                 HttpRuntime.AppDomainAppPath, @"modules\AlmeFen\App_Data\EPiServerHelper_Log.txt"));
             try
             {
-                if (!File.Exists(ConnectorLogFile))
+                lock (LogFileLock)
                 {
-                    using (StreamWriter sw = File.CreateText(ConnectorLogFile))
+                    if (!File.Exists(ConnectorLogFile))
                     {
-                        //create the log
-                        sw.WriteLine(DateTime.Now + " -- " + msg);
+                        using (StreamWriter sw = File.CreateText(ConnectorLogFile))
+                        {
+                            //create the log
+                            sw.WriteLine(DateTime.Now + " -- " + msg);
+                        }
                     }
-                }
-                else
-                {
-                    using (StreamWriter sw = File.AppendText(ConnectorLogFile))
+                    else
                     {
-                        //append to the log
-                        sw.WriteLine(DateTime.Now + " -- " + msg);
+                        using (StreamWriter sw = File.AppendText(ConnectorLogFile))
+                        {
+                            //append to the log
+                            sw.WriteLine(DateTime.Now + " -- " + msg);
+                        }
                     }
                 }
             }
@@ -75,6 +84,7 @@ namespace Connector.Models
         private static Dictionary<string, List<TreeNode>> _tree = new Dictionary<string, List<TreeNode>>();
         /// <summary>
         /// Both caches are keyed by parent node id, and the root of each pane is stored under "0".
+        /// Requests read and change both only while they hold the lock on _tree.
         /// </summary>
         private static Dictionary<string, List<TreeNode>> _blockTree = new Dictionary<string, List<TreeNode>>();
 
@@ -296,9 +306,9 @@ namespace Connector.Models
 
         /// <summary>
         /// Nodes are matched only in the top-level list of each entry, not inside Children. A match
-        /// gets the new nodes appended to its Children instead of a key of its own. A new key is
-        /// added only while the dictionary is empty, which is how LoadItems stores the root list
-        /// under "0".
+        /// gets the new nodes as its Children, replacing those of an earlier expansion, instead of
+        /// a key of its own. A new key is added only while the dictionary is empty, which is how
+        /// LoadItems stores the root list under "0".
         /// </summary>
         private static void AddNodesToTree(ref Dictionary<string, List<TreeNode>> tree, string key, List<TreeNode> treeNodes)
         {
@@ -307,7 +317,7 @@ namespace Connector.Models
 
             foreach (var existingKey in existingKeys)
             {
-                tree[existingKey].Where(i => i.ID == key).First().Children.AddRange(treeNodes);
+                tree[existingKey].Where(i => i.ID == key).First().Children = treeNodes;
             }
 
             // treeNodes wont be found if its a Drafted/unpublished content. Make sure its added to the tree
@@ -327,8 +337,11 @@ namespace Connector.Models
             try
             {
                 // Clearing the caches here makes the next browse rebuild them from the CMS.
-                _tree.Clear();
-                _blockTree.Clear();
+                lock (_tree)
+                {
+                    _tree.Clear();
+                    _blockTree.Clear();
+                }
 
                 var config = new ConnectorConfiguration();
                 var settings = LoadSettings();
@@ -409,16 +422,19 @@ namespace Connector.Models
                 {
 
                     List<TreeNode> nodes;
-                    _tree.TryGetValue(parentNodeID, out nodes);
-                    // "0" is the root of the pane. It is filled only by LoadItems, so a cache miss
-                    // on "0" returns null instead of loading.
-                    if (nodes == null && parentNodeID != "0")
+                    lock (_tree)
                     {
+                        _tree.TryGetValue(parentNodeID, out nodes);
+                        // "0" is the root of the pane. It is filled only by LoadItems, so a cache miss
+                        // on "0" returns null instead of loading.
+                        if (nodes == null && parentNodeID != "0")
+                        {
                         
-                        // The node id string is parsed into a content reference and loaded in the
-                        // requested language.
-                        var loaded = ServiceLocator.Current.GetInstance<IContentLoader>().GetChildren<PageData>(new PageReference(parentNodeID), langOptions);
-                        nodes = BindPages(loaded, parentNodeID, selectedNodes);
+                            // The node id string is parsed into a content reference and loaded in the
+                            // requested language.
+                            var loaded = ServiceLocator.Current.GetInstance<IContentLoader>().GetChildren<PageData>(new PageReference(parentNodeID), langOptions);
+                            nodes = BindPages(loaded, parentNodeID, selectedNodes);
+                        }
                     }
 
 
@@ -447,14 +463,17 @@ namespace Connector.Models
                 try
                 {
                     List<TreeNode> nodes;
-                    // Pre load blocks for root folder
-                    _blockTree.TryGetValue(parentNodeID, out nodes);
-                    // Block folder children are read as IContent, so folders and blocks both reach
-                    // BindBlocks, which keeps only those two kinds.
-                    if (nodes == null && parentNodeID != "0")
+                    lock (_tree)
                     {
-                        var loaded = ServiceLocator.Current.GetInstance<IContentLoader>().GetChildren<IContent>(new PageReference(parentNodeID), langOptions);
-                        nodes = BindBlocks(loaded, parentNodeID, enumRecType.IsBlock, selectedNodes);
+                        // Pre load blocks for root folder
+                        _blockTree.TryGetValue(parentNodeID, out nodes);
+                        // Block folder children are read as IContent, so folders and blocks both reach
+                        // BindBlocks, which keeps only those two kinds.
+                        if (nodes == null && parentNodeID != "0")
+                        {
+                            var loaded = ServiceLocator.Current.GetInstance<IContentLoader>().GetChildren<IContent>(new PageReference(parentNodeID), langOptions);
+                            nodes = BindBlocks(loaded, parentNodeID, enumRecType.IsBlock, selectedNodes);
+                        }
                     }
 
                     if (nodes != null)
@@ -513,54 +532,57 @@ namespace Connector.Models
         /// <returns>List of root nodes to render in DocumentBrowser.</returns>
         public override IEnumerable<TreeNode> ListPackageFiles(ulong projectId, ulong quoteId, bool doOverride = true)
         {
-            // The static trees are cleared and rebuilt in the quote's source language before they
-            // replace the pane contents below.
-            LoadItems(GetQuoteById(projectId, quoteId).SourceLanguageISOCode);
-
-            var treeRoot = RemoteConnection.Create(projectId).ListPackageFiles(quoteId);
-            var selectedNodes = new List<string>();
-            var selectedPartiallyNodes = new List<string>();
-
-            if (quoteId != 0)
+            lock (_tree)
             {
-                selectedNodes = GetAllSelectedNodes(treeRoot);
-            }
+                // The static trees are cleared and rebuilt in the quote's source language before they
+                // replace the pane contents below; the lock keeps other requests off them meanwhile.
+                LoadItems(GetQuoteById(projectId, quoteId).SourceLanguageISOCode);
 
-            if(selectedNodes.Count() > 0)
-            {
-                selectedPartiallyNodes = GetPartiallySelected(selectedNodes);
-            }
+                var treeRoot = RemoteConnection.Create(projectId).ListPackageFiles(quoteId);
+                var selectedNodes = new List<string>();
+                var selectedPartiallyNodes = new List<string>();
 
-            if (doOverride)
-            {
-                foreach (var pictureNode in treeRoot)
+                if (quoteId != 0)
                 {
-                    // The pane nodes returned by the remote service carry the pane names as IDs.
-                    // The cached root lists are stored under the key "0".
-                    if (pictureNode.ID == CONTENT_TYPE_DOCUMENTS &&
-                        _tree.Count() > 0)
+                    selectedNodes = GetAllSelectedNodes(treeRoot);
+                }
+
+                if(selectedNodes.Count() > 0)
+                {
+                    selectedPartiallyNodes = GetPartiallySelected(selectedNodes);
+                }
+
+                if (doOverride)
+                {
+                    foreach (var pictureNode in treeRoot)
                     {
-                        pictureNode.Children = _tree[@"0"];
-                    }
-                    else if (pictureNode.ID == CONTENT_TYPE_BLOCKS &&
-                        _blockTree.Count() > 0)
-                    {
-                        pictureNode.Children = _blockTree[@"0"];
-                    }
+                        // The pane nodes returned by the remote service carry the pane names as IDs.
+                        // The cached root lists are stored under the key "0".
+                        if (pictureNode.ID == CONTENT_TYPE_DOCUMENTS &&
+                            _tree.Count() > 0)
+                        {
+                            pictureNode.Children = _tree[@"0"];
+                        }
+                        else if (pictureNode.ID == CONTENT_TYPE_BLOCKS &&
+                            _blockTree.Count() > 0)
+                        {
+                            pictureNode.Children = _blockTree[@"0"];
+                        }
 
 
-                    // Status is set only on the first level under each pane. Deeper levels get it
-                    // when expanded through GetChildren.
-                    foreach (var nodes in pictureNode.Children)
-                    {
+                        // Status is set only on the first level under each pane. Deeper levels get it
+                        // when expanded through GetChildren.
+                        foreach (var nodes in pictureNode.Children)
+                        {
                         
-                        nodes.Status = ((selectedNodes.Contains(nodes.ID) || selectedPartiallyNodes.Contains(nodes.ID) != true) ? null : "Partially");
+                            nodes.Status = ((selectedNodes.Contains(nodes.ID) || selectedPartiallyNodes.Contains(nodes.ID) != true) ? null : "Partially");
+                        }
                     }
                 }
-            }
 
-            SanitizeTreeNodes(treeRoot, selectedNodes);
-            return treeRoot;
+                SanitizeTreeNodes(treeRoot, selectedNodes);
+                return treeRoot;
+            }
         }
 
         private List<string> GetPartiallySelected(IEnumerable<string> selectedNodes)
@@ -672,41 +694,44 @@ namespace Connector.Models
 
         public override void LoadItems(string sourceLanguageStr)
         {
-            var _contentLoader = ServiceLocator.Current.GetInstance<IContentLoader>();
-            LoaderOptions langOptions = new LoaderOptions();
-
-            // With no language given, the children are loaded without a language option.
-            if (string.IsNullOrEmpty(sourceLanguageStr))
+            lock (_tree)
             {
-                item = _contentLoader.GetChildren<PageData>(ContentReference.RootPage);
-                globalBlocksFolder = _contentLoader.GetChildren<IContent>(ContentReference.GlobalBlockFolder);
-            }
-            else
-            {
-                CultureInfo langCulture = new CultureInfo(sourceLanguageStr);
+                var _contentLoader = ServiceLocator.Current.GetInstance<IContentLoader>();
+                LoaderOptions langOptions = new LoaderOptions();
 
-                langOptions.Add(LanguageLoaderOption.Specific(langCulture));
-            }
+                // With no language given, the children are loaded without a language option.
+                if (string.IsNullOrEmpty(sourceLanguageStr))
+                {
+                    item = _contentLoader.GetChildren<PageData>(ContentReference.RootPage);
+                    globalBlocksFolder = _contentLoader.GetChildren<IContent>(ContentReference.GlobalBlockFolder);
+                }
+                else
+                {
+                    CultureInfo langCulture = new CultureInfo(sourceLanguageStr);
 
-            item = _contentLoader.GetChildren<PageData>(ContentReference.RootPage, langOptions);
+                    langOptions.Add(LanguageLoaderOption.Specific(langCulture));
+                }
 
-            globalBlocksFolder = _contentLoader.GetChildren<IContent>(ContentReference.GlobalBlockFolder, langOptions);
+                item = _contentLoader.GetChildren<PageData>(ContentReference.RootPage, langOptions);
 
-            // Clear the tree dict
-            _tree.Clear();
-            _blockTree.Clear();
+                globalBlocksFolder = _contentLoader.GetChildren<IContent>(ContentReference.GlobalBlockFolder, langOptions);
 
-            // Pre load blocks for root folder
-            if (globalBlocksFolder != null)
-            {
-                // recType is only written to the log by BindBlocks.
-                BindBlocks(globalBlocksFolder, "0", enumRecType.isFirst);
-            }
+                // Clear the tree dict
+                _tree.Clear();
+                _blockTree.Clear();
 
-            // Pre load pages for root folder
-            if (item != null)
-            {
-                BindPages(item, "0");
+                // Pre load blocks for root folder
+                if (globalBlocksFolder != null)
+                {
+                    // recType is only written to the log by BindBlocks.
+                    BindBlocks(globalBlocksFolder, "0", enumRecType.isFirst);
+                }
+
+                // Pre load pages for root folder
+                if (item != null)
+                {
+                    BindPages(item, "0");
+                }
             }
         }
 
@@ -742,7 +767,7 @@ namespace Connector.Models
             }
             catch (Exception exc)
             {
-                Log(string.Format("ERROR: Trying to Get EPiSErver Source {0}; ID: {1}; Quote: {2}; Source Language: {3}", paneID, nodeID, currentQuote.ID, cii.Name));
+                Log(string.Format("ERROR: Trying to Get EPiSErver Source {0}; ID: {1}; Quote: {2}; Source Language: {3}; {4}", paneID, nodeID, currentQuote.ID, cii.Name, exc.Message));
                 if (exc.InnerException != null)
                     Log(exc.InnerException.ToString());
             }
@@ -776,9 +801,10 @@ namespace Connector.Models
             }
             catch (Exception exc)
             {
-                // The error is logged and not rethrown, so the caller gets no failure for this
-                // document.
+                // The error is logged and rethrown, so the import does not count this document as
+                // delivered.
                 Log(((int)enumLogging.Exception) + " PageId:  " + document.ID + " " + exc.Message + " " + exc.Data + " " ) ;
+                throw;
             }
 
         }
@@ -855,9 +881,9 @@ namespace Connector.Models
                 if (File.Exists(ConnectorLogFile))
                 {
                     // Lines without the separator are skipped and entries are grouped by their
-                    // timestamp. One prefix that fails to parse throws, which the catch turns into
-                    // a null result for the whole log.
-                    t = File.ReadAllLines(ConnectorLogFile).Where(d => d.IndexOf(" -- ") >= 0).GroupBy(l => DateTime.Parse(l.Substring(0, l.IndexOf(" -- "))));
+                    // timestamp. The grouping runs here, so one prefix that fails to parse throws
+                    // inside the try, which the catch turns into a null result for the whole log.
+                    t = File.ReadAllLines(ConnectorLogFile).Where(d => d.IndexOf(" -- ") >= 0).GroupBy(l => DateTime.Parse(l.Substring(0, l.IndexOf(" -- ")))).ToList();
                 }
                 else
                 {

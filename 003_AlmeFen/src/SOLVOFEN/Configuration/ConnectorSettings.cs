@@ -25,9 +25,13 @@ namespace SOLVOFEN.Configuration
             // Copies the dictionary so later changes to either instance do not affect the other.
             _values = new Dictionary<string, string>(settings._values, StringComparer.OrdinalIgnoreCase);
             // Reassigning the token re-runs decryption, repopulating the project and credential
-            // properties that the dictionary does not hold.
+            // properties that the dictionary does not hold; the flags and mappings derived from
+            // the other settings are copied as they stand.
             AuthorizationToken = settings.AuthorizationToken;
             SolvofenServerEndPoint = settings.SolvofenServerEndPoint;
+            IsImageExportEnabled = settings.IsImageExportEnabled;
+            IsExportRelatedItemsEnabled = settings.IsExportRelatedItemsEnabled;
+            LanguageXlts = settings.LanguageXlts;
         }
 
         public string this[string key] {

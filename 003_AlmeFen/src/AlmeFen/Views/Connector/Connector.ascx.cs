@@ -18,21 +18,24 @@ namespace AlmeFen.Views.Connector
 
             var logFile = Path.Combine(HttpRuntime.AppDomainAppPath, @"modules\AlmeFen\App_Data\EPiServerHelper_Log.txt").ToString();
 
-            if (!File.Exists(logFile))
+            lock (global::Connector.Models.ConnectorModels.LogFileLock)
             {
-                // Create a file to write to.
-                using (StreamWriter sw = File.CreateText(logFile))
+                if (!File.Exists(logFile))
                 {
-                    sw.WriteLine((DateTime.Now) + " -- " + msg);
+                    // Create a file to write to.
+                    using (StreamWriter sw = File.CreateText(logFile))
+                    {
+                        sw.WriteLine((DateTime.Now) + " -- " + msg);
+                    }
                 }
-            }
-            else
-            {
-                // This text is always added, making the file longer over time
-                // if it is not deleted.
-                using (StreamWriter sw = File.AppendText(logFile))
+                else
                 {
-                    sw.WriteLine((DateTime.Now) + " -- " + msg);
+                    // This text is always added, making the file longer over time
+                    // if it is not deleted.
+                    using (StreamWriter sw = File.AppendText(logFile))
+                    {
+                        sw.WriteLine((DateTime.Now) + " -- " + msg);
+                    }
                 }
             }
         }
