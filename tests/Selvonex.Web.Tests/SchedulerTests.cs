@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Linq;
+using System.Threading;
 using System.Web;
 using Selvonex.Web;
 using Xunit;
@@ -22,5 +23,21 @@ public class SchedulerTests
         var before = tasks();
         Scheduler.Run(5, () => { });
         Assert.Equal(before + 1, tasks());
+    }
+
+    [Fact]
+    public void Run_RepeatsATaskWhoseCallbackThrows()
+    {
+        Func<string[]> keys = () => HttpRuntime.Cache.Cast<DictionaryEntry>().Where(e => e.Value.GetType().Name == "ScheduledTask").Select(e => (string)e.Key).ToArray();
+        var before = keys();
+        var calls = 0;
+        Scheduler.Run(5, () => { Interlocked.Increment(ref calls); throw new InvalidOperationException("callback"); });
+        var key = keys().Except(before).Single();
+
+        HttpRuntime.Cache.Remove(key);
+        for (var i = 0; i < 100 && (calls == 0 || HttpRuntime.Cache[key] == null); i++)
+            Thread.Sleep(50);
+        Assert.Equal(1, calls);
+        Assert.NotNull(HttpRuntime.Cache[key]);
     }
 }

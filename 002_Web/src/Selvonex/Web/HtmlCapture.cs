@@ -77,13 +77,20 @@ namespace Selvonex.Web
             this._htmlUrl = pUrl;
             ThreadStart start = new ThreadStart(this.CaptureImage);
             this._thread = new Thread(start);
-            _captureThreads.Add(this._thread);
+            lock (_captureThreads)
+            {
+                _captureThreads.Add(this._thread);
+            }
             // WebBrowser is an ActiveX control and needs a single-threaded apartment thread.
             this._thread.SetApartmentState(ApartmentState.STA);
             this._thread.Start();
             // Join makes Create synchronous, so the bitmap has already been delivered and disposed
-            // when it returns.
+            // when it returns, and the finished thread leaves the list however the capture ended.
             this._thread.Join();
+            lock (_captureThreads)
+            {
+                _captureThreads.Remove(this._thread);
+            }
         }
 
         private void CaptureImage()
@@ -153,7 +160,6 @@ namespace Selvonex.Web
                     }
                 }
             }
-            _captureThreads.Remove(this._thread);
         }
 
         private static int GetAttributeValue(HtmlElement element, string attributeName)

@@ -46,8 +46,11 @@ namespace Selvonex.Web
                     // HttpContext at least once.
                     _serverUri = WebUtilities.GetServerBaseUri(HttpContext.Current.Request);
                 }
+                // The flag is set before the loop is queued, so a task scheduled before the loop
+                // starts does not queue a second one.
                 if (!isRunning)
                 {
+                    isRunning = true;
                     ThreadPool.QueueUserWorkItem(new WaitCallback(Scheduler.KeepAlive));
                 }
             }
@@ -69,9 +72,10 @@ namespace Selvonex.Web
                     }
                     catch (Exception)
                     {
-                        // After a failed request the flag clears so the next Schedule queues
-                        // another loop, while this loop also keeps running.
+                        // After a failed request the flag clears and this loop ends, so the next
+                        // Schedule queues a new one.
                         isRunning = false;
+                        return;
                     }
                 }
             }
@@ -94,7 +98,15 @@ namespace Selvonex.Web
             {
                 if (state.Callback != null)
                 {
-                    state.Callback();
+                    // A callback that throws is logged; the task is still rescheduled below.
+                    try
+                    {
+                        state.Callback();
+                    }
+                    catch (Exception exception)
+                    {
+                        Selvonex.Core.Debug.Trace.LogError(exception.ToString());
+                    }
                 }
                 state.Expires = theDate;
             }

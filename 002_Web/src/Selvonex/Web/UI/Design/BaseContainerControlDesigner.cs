@@ -32,12 +32,12 @@ namespace Selvonex.Web.UI.Design
             // discarded.
             base.GetDesignTimeHtml(regions);
             // Doubled braces are literal CSS braces for string.Format; {2} becomes the designer
-            // region attribute name that marks the default editable placeholder.
+            // region attribute that binds the div to region 0, the editable content region.
             return string.Format(
                 "<html><head><style>body{{margin:10px 10px;font-family:Verdana;font-size:8pt;padding:0px;}}div.caption{{padding: 3px 3px 3px 3px;}}p.detail{{font-size:7.5pt;padding: 0px 0px 3px 20px;}}html,body{{overflow-y:hidden;overflow-x:hidden;overflow:hidden}}</style></head><body>" +
                 "<div class=\"caption\"><strong>{0}</strong></div>" +
                 "<p class=\"detail\">{1}</p>" +
-                "<p class=\"detail\"><{2} defaultPlaceHolder=\"true\"></{2}></p>" +
+                "<p class=\"detail\"><div {2}=\"0\"></div></p>" +
                 "</body></html>",
                 this.Title,
                 this.Description,
