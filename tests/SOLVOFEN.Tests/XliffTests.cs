@@ -53,6 +53,13 @@ public class XliffTests
         Assert.Equal("String", title.AdditionalAttributes["type"]);
         Assert.Equal("Short", back.Groups["MainBody"].Children["Teaser"].Value);
         Assert.Equal("<html><p>Intro <b>text</b></p></html>", back.Groups["MainBody"].Children["Html"].Value);
+
+        var marked = Page();
+        marked.ID = "Q&A \"<1>\"";
+        marked.ToolInfo["source"] = "Tom & Jerry <b>";
+        back = XliffLibrary.FromXliff(XliffLibrary.ToXliff(marked));
+        Assert.Equal("Q&A \"<1>\"", back.ID);
+        Assert.Equal("Tom & Jerry <b>", back.ToolInfo["source"]);
     }
 
     [Fact]

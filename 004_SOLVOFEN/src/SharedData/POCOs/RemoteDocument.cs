@@ -57,9 +57,9 @@ namespace SOLVOFEN.SharedData.POCOs
                     if (nctBytes == 0) break;
                     int nRead = fs.Read(this.Contents, (int)nPos, (int)nctBytes);
                     if (nRead == 0) break;
-                    // Advances by the requested count rather than by nRead, so a short read leaves
-                    // zeros in the array past the bytes actually read.
-                    nPos += nctBytes;
+                    // Advances by the bytes actually read, so a short read is continued at the
+                    // right place.
+                    nPos += nRead;
                 }
             }
 

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Security;
 using System.Text;
 using Selvonex.Core.ExtensionMethods;
 
@@ -60,7 +61,7 @@ namespace SOLVOFEN.SharedData.Xliff
 
 			foreach (var entry in _toolInfo)
 			{
-				toolInfo.AppendFormat(@"<altevia:value name=""{0}"">{1}</altevia:value>", entry.Key, entry.Value);
+				toolInfo.AppendFormat(@"<altevia:value name=""{0}"">{1}</altevia:value>", SecurityElement.Escape(entry.Key), SecurityElement.Escape(entry.Value));
 			}
 
 			var groups = new StringBuilder();
@@ -73,7 +74,7 @@ namespace SOLVOFEN.SharedData.Xliff
 			// Arguments must stay in the order of the template's placeholders {0} to {5}. The time
 			// is read on every call, so each rendering gets a new creation date; "s" writes it as
 			// sortable, e.g. 2020-01-31T14:05:00.
-			return XLIFF.FormatInvariant(sourceLanguage.Name, targetLanguage.Name, DateTime.UtcNow, toolInfo, groups, ID);
+			return XLIFF.FormatInvariant(sourceLanguage.Name, targetLanguage.Name, DateTime.UtcNow, toolInfo, groups, SecurityElement.Escape(ID));
 		}
 	}
 }

@@ -132,8 +132,8 @@ namespace SOLVOFEN.SharedData.Xliff
             xliffGroup.SizeUnit = GetUnit(sizeUnit);
             }
 
-         // Moving the reader onto an attribute still leaves IsEmptyElement meaningful below,
-         // because it reports on the element that owns the attribute.
+         // The reader goes back to the element after the attributes, because IsEmptyElement
+         // below is false while it stands on an attribute.
          if (xmlTextReader.MoveToFirstAttribute()) 
             {
             if (xmlTextReader.Name.StartsWith("altevia:", StringComparison.Ordinal))
@@ -149,6 +149,7 @@ namespace SOLVOFEN.SharedData.Xliff
                                           xliffGroup);
                   }
                }
+            xmlTextReader.MoveToElement();
             }
 
             
