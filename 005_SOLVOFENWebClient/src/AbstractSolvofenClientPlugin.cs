@@ -121,21 +121,27 @@ namespace SOLVOFEN.WebClient
         public virtual IEnumerable<WorkStatus> GetStatuses(ulong projectId)
         {
             var result = new List<WorkStatus>();
-            foreach (var x in WorkerList.ExportWorkers.Where(i => i.ProjectId == projectId))
+            lock (WorkerList.ExportWorkers)
             {
-                result.Add(new WorkStatus
+                foreach (var x in WorkerList.ExportWorkers.Where(i => i.ProjectId == projectId))
                 {
-                    Percentaje = x.ExportProgress,
-                    Message = string.Format(Resources.exported, x.ExportedDocuments)
-                });
+                    result.Add(new WorkStatus
+                    {
+                        Percentaje = x.ExportProgress,
+                        Message = string.Format(Resources.exported, x.ExportedDocuments)
+                    });
+                }
             }
-            foreach (var x in WorkerList.ImportWorkers.Where(i => i.ProjectId == projectId))
+            lock (WorkerList.ImportWorkers)
             {
-                result.Add(new WorkStatus
+                foreach (var x in WorkerList.ImportWorkers.Where(i => i.ProjectId == projectId))
                 {
-                    Percentaje = x.ImportProgress,
-                    Message = string.Format(Resources.imported, x.ImportedDocuments)
-                });
+                    result.Add(new WorkStatus
+                    {
+                        Percentaje = x.ImportProgress,
+                        Message = string.Format(Resources.imported, x.ImportedDocuments)
+                    });
+                }
             }
             return result;
         }
@@ -499,18 +505,23 @@ namespace SOLVOFEN.WebClient
         {
             // Create a new Worker thread responsible for Exporting.
             var worker = new ExportWorkerThread();
-            worker.RunWorkerAsync(new ExportWorkerThreadArguments
+            // The list stays locked until the worker is added, so a worker that finishes at once
+            // still unregisters after it.
+            lock (WorkerList.ExportWorkers)
             {
-                Quote = GetQuoteById(projectId, quoteId),
-                ProjectId = projectId,
-                Nodes = nodes,
-                UserName = userName,
-                Plugin = this,
-                TotalCount = totalItemCount,
-                QuickQuote = quickQuote
-            });
-            // Once it is completed, it is responsible for unregistering itself from the worker list.
-            WorkerList.ExportWorkers.Add(worker);
+                worker.RunWorkerAsync(new ExportWorkerThreadArguments
+                {
+                    Quote = GetQuoteById(projectId, quoteId),
+                    ProjectId = projectId,
+                    Nodes = nodes,
+                    UserName = userName,
+                    Plugin = this,
+                    TotalCount = totalItemCount,
+                    QuickQuote = quickQuote
+                });
+                // Once it is completed, it is responsible for unregistering itself from the worker list.
+                WorkerList.ExportWorkers.Add(worker);
+            }
         }
 
         /// <summary>
@@ -523,30 +534,40 @@ namespace SOLVOFEN.WebClient
         {
             // Create a new Worker thread responsible for Importing.
             var worker = new ImportWorkerThread();
-            worker.RunWorkerAsync(new ImportWorkerThreadArguments
+            // The list stays locked until the worker is added, so a worker that finishes at once
+            // still unregisters after it.
+            lock (WorkerList.ImportWorkers)
             {
-                Quote = GetQuoteById(projectId, quoteId),
-                ProjectId = projectId,
-                Plugin = this,
-                UserName = userName,
-            });
-            // Once it is completed, it is responsible for unregistering itself from the worker list.
-            WorkerList.ImportWorkers.Add(worker);
+                worker.RunWorkerAsync(new ImportWorkerThreadArguments
+                {
+                    Quote = GetQuoteById(projectId, quoteId),
+                    ProjectId = projectId,
+                    Plugin = this,
+                    UserName = userName,
+                });
+                // Once it is completed, it is responsible for unregistering itself from the worker list.
+                WorkerList.ImportWorkers.Add(worker);
+            }
         }
 
         protected virtual void DoPublish(ulong projectId, ulong quoteId, string userName)
         {
             // Create a new Worker thread responsible for Publishing.
             var worker = new PublishWorkerThread();
-            worker.RunWorkerAsync(new PublishWorkerThreadArguments
+            // The list stays locked until the worker is added, so a worker that finishes at once
+            // still unregisters after it.
+            lock (WorkerList.PublishWorkers)
             {
-                Quote = GetQuoteById(projectId, quoteId),
-                ProjectId = projectId,
-                Plugin = this,
-                UserName = userName,
-            });
-            // Once it is completed, it is responsible for unregistering itself from the worker list.
-            WorkerList.PublishWorkers.Add(worker);            
+                worker.RunWorkerAsync(new PublishWorkerThreadArguments
+                {
+                    Quote = GetQuoteById(projectId, quoteId),
+                    ProjectId = projectId,
+                    Plugin = this,
+                    UserName = userName,
+                });
+                // Once it is completed, it is responsible for unregistering itself from the worker list.
+                WorkerList.PublishWorkers.Add(worker);
+            }
         }
     }
 }

@@ -42,7 +42,8 @@ namespace SOLVOFEN.WebClient
             var current = _configurationCache[projectId];
             return current.Value != null
                 && string.Equals(current.Key.AuthorizationUsername, newConfiguration.AuthorizationUsername)
-                && string.Equals(current.Key.AuthorizationPassword, newConfiguration.AuthorizationPassword);
+                && string.Equals(current.Key.AuthorizationPassword, newConfiguration.AuthorizationPassword)
+                && string.Equals(current.Key.SolvofenServerEndPoint, newConfiguration.SolvofenServerEndPoint);
         }
 
         public IRpcMethods Create(ulong projectId, bool forceNewConnection = false, string solvofenServerEndPoint = null)

@@ -301,7 +301,10 @@ namespace SOLVOFEN.WebClient
             {
                 // Runs on success and failure alike so the worker leaves the list and its context
                 // is released.
-                WorkerList.ExportWorkers.Remove(this);
+                lock (WorkerList.ExportWorkers)
+                {
+                    WorkerList.ExportWorkers.Remove(this);
+                }
                 WorkerContext.DisposeContext(workerContext);
             }
         }

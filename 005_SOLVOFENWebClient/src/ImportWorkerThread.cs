@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using Selvonex.Core.Threading;
+using SOLVOFEN.Logging;
 
 namespace SOLVOFEN.WebClient
 {
@@ -81,12 +82,16 @@ namespace SOLVOFEN.WebClient
                         break;
                 }
             }
-            catch (Exception)
+            catch (Exception e)
             {
+                importWorkerThreadArguments.Plugin.Logger.Error(e, "Import experienced a fatal error...");
             }
             finally
             {
-                WorkerList.ImportWorkers.Remove(this);
+                lock (WorkerList.ImportWorkers)
+                {
+                    WorkerList.ImportWorkers.Remove(this);
+                }
                 WorkerContext.DisposeContext(workerContext);
             }
         }

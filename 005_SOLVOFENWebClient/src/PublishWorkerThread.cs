@@ -61,7 +61,10 @@ namespace SOLVOFEN.WebClient
             }
             finally
             {
-                WorkerList.PublishWorkers.Remove(this);
+                lock (WorkerList.PublishWorkers)
+                {
+                    WorkerList.PublishWorkers.Remove(this);
+                }
                 WorkerContext.DisposeContext(workerContext);
             }
         }

@@ -6,8 +6,8 @@ using SOLVOFEN.SharedData;
 namespace SOLVOFEN.WebClient
 {
 	/// <summary>
-	/// Keeps one shared proxy and rebuilds it only when the configured credentials change or a new
-	/// connection is forced.
+	/// Keeps one shared proxy and rebuilds it only when the configured credentials or endpoint
+	/// change or a new connection is forced; requests check and rebuild it one at a time.
 	/// </summary>
 	public static class RemoteConnection
 	{
@@ -16,6 +16,7 @@ namespace SOLVOFEN.WebClient
 		private static IRpcMethods _methods;
 		private static string _oldUsername = "k";
 		private static string _oldPassword = "j";
+		private static string _oldEndPoint;
 
 		/// <summary>
 		/// Double-checked under the lock so the WSSE module is registered with
@@ -49,24 +50,28 @@ namespace SOLVOFEN.WebClient
             var username = clientConf.AuthorizationUsername;
             var password = clientConf.AuthorizationPassword;
 
-            // Reuses the cached proxy only while username and password still match the
-            // configuration.
-            if (!forceNewConnection && _methods != null && _oldUsername.Equals(username) && _oldPassword.Equals(password))
+            lock (_wsseClient)
+            {
+                // Reuses the cached proxy only while username, password and endpoint still match
+                // the configuration.
+                if (!forceNewConnection && _methods != null && string.Equals(_oldUsername, username) && string.Equals(_oldPassword, password) && string.Equals(_oldEndPoint, clientConf.SolvofenServerEndPoint))
+                    return _methods;
+
+                _oldUsername = username;
+                _oldPassword = password;
+                _oldEndPoint = clientConf.SolvofenServerEndPoint;
+
+                // A missing username or password falls back to an empty credential rather than a
+                // partial one.
+                var credential = string.IsNullOrEmpty(username) || string.IsNullOrEmpty(password)
+                    ? new NetworkCredential()
+                    : new NetworkCredential(username, password);
+
+                _methods =
+                    RemoteProxyFactory.Create<IRpcMethods>(clientConf.SolvofenServerEndPoint, credential);
+
                 return _methods;
-
-            _oldUsername = username;
-            _oldPassword = password;
-
-            // A missing username or password falls back to an empty credential rather than a
-            // partial one.
-            var credential = string.IsNullOrEmpty(username) || string.IsNullOrEmpty(password)
-                ? new NetworkCredential()
-                : new NetworkCredential(username, password);
-
-            _methods =
-                RemoteProxyFactory.Create<IRpcMethods>(clientConf.SolvofenServerEndPoint, credential);
-
-            return _methods;
+            }
         }
     }
 }

@@ -9,8 +9,8 @@ namespace SOLVOFEN.WebClient
     public sealed class WorkerContext
     {
         /// <summary>
-        /// This shared table has no locking, while separate workers create and dispose contexts
-        /// from their own threads.
+        /// Separate workers create and dispose contexts from their own threads, so every change of
+        /// this shared table holds its lock.
         /// </summary>
         private static readonly Dictionary<Guid, WorkerContext> _contexts = new Dictionary<Guid, WorkerContext>();
 
@@ -54,14 +54,20 @@ namespace SOLVOFEN.WebClient
         {
             var context = new WorkerContext();
 
-            _contexts[context.ID] = context;
+            lock (_contexts)
+            {
+                _contexts[context.ID] = context;
+            }
 
             return context;
         }
 
         public static void DisposeContext(WorkerContext context)
         {
-            _contexts.Remove(context.ID);
+            lock (_contexts)
+            {
+                _contexts.Remove(context.ID);
+            }
         }
     }
 }

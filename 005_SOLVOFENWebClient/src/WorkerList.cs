@@ -3,7 +3,8 @@ using System.Collections.Generic;
 namespace SOLVOFEN.WebClient
 {
     /// <summary>
-    /// Lists of running workers; each worker removes itself in its finally block once done.
+    /// Lists of running workers; each worker removes itself in its finally block once done. Every
+    /// use of a list holds the lock on that list.
     /// </summary>
     public static class WorkerList
     {

@@ -34,6 +34,18 @@ public class RemoteConnectionTests : IClassFixture<ServerProcess>
         var refused = Assert.Throws<WebException>(() => RemoteConnection.Create().ListQuotes(2));
         Assert.Equal(HttpStatusCode.Unauthorized, ((HttpWebResponse)refused.Response).StatusCode);
         Assert.False(RemoteConnection.Create().ValidateAuthenticationToken(ServerProcess.Token(2, "wrong")));
+
+        ClientConfiguration.Data.AuthorizationToken = SOLVOFEN.SharedData.Utils.Encrypt(new SOLVOFEN.SharedData.POCOs.RemoteConfig { ProjectID = 1 });
+        Assert.Same(RemoteConnection.Create(), RemoteConnection.Create());
+        ClientConfiguration.Data.SolvofenServerEndPoint = "http://127.0.0.1:1/rpc.axd";
+        try
+        {
+            Assert.Throws<WebException>(() => RemoteConnection.Create().GetLanguagesXlt());
+        }
+        finally
+        {
+            ClientConfiguration.Data.SolvofenServerEndPoint = _server.EndPoint;
+        }
     }
 
     [Fact]
@@ -56,5 +68,10 @@ public class RemoteConnectionTests : IClassFixture<ServerProcess>
         var refused = Assert.Throws<WebException>(() => connections.Create(1).ListQuotes(2));
         Assert.Equal(HttpStatusCode.Unauthorized, ((HttpWebResponse)refused.Response).StatusCode);
         Assert.Throws<WebException>(() => connections.Create(2, true, "http://127.0.0.1:1/rpc.axd").GetLanguagesXlt());
+
+        configurations.SaveConfiguration(1, new ClientProjectConfiguration { AuthorizationToken = ServerProcess.Token(2), SolvofenServerEndPoint = _server.EndPoint });
+        Assert.Equal(string.Empty, connections.Create(1).GetCustomConfiguration(2));
+        configurations.SaveConfiguration(1, new ClientProjectConfiguration { AuthorizationToken = ServerProcess.Token(2), SolvofenServerEndPoint = "http://127.0.0.1:1/rpc.axd" });
+        Assert.Throws<WebException>(() => connections.Create(1).GetLanguagesXlt());
     }
 }
