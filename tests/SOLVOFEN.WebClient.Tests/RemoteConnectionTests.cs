@@ -10,7 +10,11 @@ public class RemoteConnectionTests : IClassFixture<ServerProcess>
     public RemoteConnectionTests(ServerProcess server)
     {
         _server = server;
+        var stale = System.Web.HttpRuntime.Cache["ClientConfiguration"];
         server.WriteClientConfiguration(ServerProcess.Token(1));
+        // The file's change drops the cached settings a moment later; wait for that, so that no
+        // late reload of the file undoes a test's own changes.
+        for (var i = 0; stale != null && i < 500 && System.Web.HttpRuntime.Cache["ClientConfiguration"] == stale; i++) System.Threading.Thread.Sleep(10);
         ClientConfiguration.Data.AuthorizationToken = ServerProcess.Token(1);
     }
 
