@@ -7,7 +7,7 @@ cd "$(dirname "$0")"
 SITE_PORT=${SITE_PORT:-8080}
 SERVER_PORT=${SERVER_PORT:-8090}
 FASTCGI_PORT=${FASTCGI_PORT:-9000}
-SITE="$PWD/003_AlmeFen"
+SITE="$PWD/AlmeFen"
 
 for pid in /tmp/almefen-server.pid /tmp/almefen-fastcgi.pid; do
   [ -f $pid ] && kill "$(cat $pid)" 2>/dev/null || true
