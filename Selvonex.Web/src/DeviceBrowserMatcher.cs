@@ -81,13 +81,13 @@ internal sealed class DeviceBrowserMatcher
 		rules.Add(new SimplePrefixRule(DefaultNormalizer()));
 		rules.Add(new ProbeRule(DefaultNormalizer()));
 		rules.Add(new SimpleStartsWithRule(DefaultNormalizer()));
-		rules.Add(new PrefixRule2(DefaultNormalizer()));
+		rules.Add(new PrefixOnlyRule(DefaultNormalizer()));
 		rules.Add(new PrefixOrStartsRule(DefaultNormalizer()));
 		rules.Add(new ConditionalRule(DefaultNormalizer()));
 		rules.Add(new KnownPrefixRule(DefaultNormalizer()));
 		rules.Add(new ExtendedPrefixRule(DefaultNormalizer()));
 		rules.Add(new HeaderPrefixRule(DefaultNormalizer()));
-		rules.Add(new PrefixOrContainsRule2(DefaultNormalizer()));
+		rules.Add(new EitherPrefixRule(DefaultNormalizer()));
 		rules.Add(new EarlyRule(DefaultNormalizer()));
 		rules.Add(new PrefixRule(DefaultNormalizer()));
 		rules.Add(new DefaultPrefixRule(DefaultNormalizer()));
@@ -101,7 +101,7 @@ internal sealed class DeviceBrowserMatcher
 		rules.Add(new StartsWithRule(DefaultNormalizer()));
 		rules.Add(new BaseContainsRule(DefaultNormalizer()));
 		rules.Add(new ContainsRule(DefaultNormalizer()));
-		rules.Add(new ReplacementRule2(DefaultNormalizer()));
+		rules.Add(new LabelTableRule(DefaultNormalizer()));
 		// From here on, some rules get the chain returned by Append with one extra filter, instead
 		// of the plain chain.
 		rules.Add(new MarkerRule(ChainWith(new TrailingSegmentFilter())));

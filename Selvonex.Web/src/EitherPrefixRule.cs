@@ -1,12 +1,12 @@
 /// <summary>
 /// Represents a rule for user agent strings starting with one of two prefixes
 /// </summary>
-internal sealed class PrefixOrContainsRule2 : RuleBase
+internal sealed class EitherPrefixRule : RuleBase
 {
 	/// <summary>
-	/// Initializes a new instance of the <see cref="PrefixOrContainsRule2"/> class
+	/// Initializes a new instance of the <see cref="EitherPrefixRule"/> class
 	/// </summary>
-	public PrefixOrContainsRule2(Normalizer normalizer)
+	public EitherPrefixRule(Normalizer normalizer)
 		: base(normalizer)
 	{ }
 
@@ -15,7 +15,6 @@ internal sealed class PrefixOrContainsRule2 : RuleBase
 	/// </summary>
 	public override bool Matches(string userAgent)
 	{
-		// Both checks are StartsWith; no Contains test is made here.
 		return userAgent.StartsWith(ResourceStrings.Get(1056160008))
 			|| userAgent.StartsWith(ResourceStrings.Get(1056160028));
 	}

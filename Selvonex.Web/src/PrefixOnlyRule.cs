@@ -1,12 +1,12 @@
 /// <summary>
 /// Represents a rule for user agent strings starting with a given prefix
 /// </summary>
-internal sealed class PrefixRule2 : RuleBase
+internal sealed class PrefixOnlyRule : RuleBase
 {
 	/// <summary>
-	/// Initializes a new instance of the <see cref="PrefixRule2"/> class
+	/// Initializes a new instance of the <see cref="PrefixOnlyRule"/> class
 	/// </summary>
-	public PrefixRule2(Normalizer normalizer)
+	public PrefixOnlyRule(Normalizer normalizer)
 		: base(normalizer)
 	{ }
 

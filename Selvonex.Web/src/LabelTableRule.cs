@@ -3,7 +3,7 @@ using System.Collections.Generic;
 /// <summary>
 /// Represents a rule which labels known user agent strings through a table
 /// </summary>
-internal sealed class ReplacementRule2 : RuleBase
+internal sealed class LabelTableRule : RuleBase
 {
 	/// <summary>
 	/// An instance field filled in the constructor, so each rule object builds its own copy of the
@@ -12,9 +12,9 @@ internal sealed class ReplacementRule2 : RuleBase
 	private readonly IDictionary<string, string> _labels = new Dictionary<string, string>();
 
 	/// <summary>
-	/// Initializes a new instance of the <see cref="ReplacementRule2"/> class
+	/// Initializes a new instance of the <see cref="LabelTableRule"/> class
 	/// </summary>
-	public ReplacementRule2(Normalizer normalizer)
+	public LabelTableRule(Normalizer normalizer)
 		: base(normalizer)
 	{
 		InitializeLabels();
