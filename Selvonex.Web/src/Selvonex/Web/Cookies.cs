@@ -13,13 +13,12 @@ namespace Selvonex.Web
 
         public static string GetValue(string pKey)
         {
-            HttpContext current = HttpContext.Current;
-            return GetValue(current, pKey);
+            return GetValue(HttpContext.Current, pKey);
         }
 
         public static string GetValue(HttpContext pContext, string pKey)
         {
-            string str = null;
+            string value = null;
             if (pContext == null)
             {
                 return null;
@@ -32,34 +31,27 @@ namespace Selvonex.Web
                 // needs session state when the cookie is missing.
                 if ((pContext.Session[pKey] != null) && (pContext.Session[pKey].ToString() != Resource.Empty))
                 {
-                    str = pContext.Session[pKey].ToString();
+                    value = pContext.Session[pKey].ToString();
                 }
-                return str;
+                return value;
             }
             return cookie.Value;
         }
 
         public static bool HasValue(string pKey)
         {
-            HttpContext current = HttpContext.Current;
-            return !string.IsNullOrEmpty(GetValue(current, pKey));
+            return !string.IsNullOrEmpty(GetValue(HttpContext.Current, pKey));
         }
 
         public static void SetValue(string pKey, string pValue)
         {
-            HttpContext current = HttpContext.Current;
-            string str = pKey;
-            string str2 = pValue;
             // Default lifetime is one month from now in UTC.
-            SetValue(current, str, str2, DateTime.UtcNow.AddMonths(1));
+            SetValue(HttpContext.Current, pKey, pValue, DateTime.UtcNow.AddMonths(1));
         }
 
         public static void SetValue(string pKey, string pValue, DateTime pExpires)
         {
-            HttpContext current = HttpContext.Current;
-            string str = pKey;
-            string str2 = pValue;
-            SetValue(current, str, str2, pExpires);
+            SetValue(HttpContext.Current, pKey, pValue, pExpires);
         }
 
         public static void SetValue(HttpContext pContext, string pKey, string pValue, DateTime pExpires)

@@ -31,27 +31,27 @@ namespace Selvonex.Web
                 // Lock-free subscribe: retry the compare-and-swap until no other thread replaced
                 // the delegate in between.
                 Action<Uri, Bitmap> comparand = this._handleImageCapture;
-                Action<Uri, Bitmap> action2;
+                Action<Uri, Bitmap> original;
                 do
                 {
-                    action2 = comparand;
-                    Action<Uri, Bitmap> action3 = (Action<Uri, Bitmap>)Delegate.Combine(action2, value);
-                    comparand = Interlocked.CompareExchange<Action<Uri, Bitmap>>(ref this._handleImageCapture, action3, action2);
+                    original = comparand;
+                    Action<Uri, Bitmap> combined = (Action<Uri, Bitmap>)Delegate.Combine(original, value);
+                    comparand = Interlocked.CompareExchange(ref this._handleImageCapture, combined, original);
                 }
-                while (!ReferenceEquals(comparand, action2));
+                while (!ReferenceEquals(comparand, original));
             }
             remove
             {
                 // Same retry loop as add, using Delegate.Remove.
                 Action<Uri, Bitmap> comparand = this._handleImageCapture;
-                Action<Uri, Bitmap> action2;
+                Action<Uri, Bitmap> original;
                 do
                 {
-                    action2 = comparand;
-                    Action<Uri, Bitmap> action3 = (Action<Uri, Bitmap>)Delegate.Remove(action2, value);
-                    comparand = Interlocked.CompareExchange<Action<Uri, Bitmap>>(ref this._handleImageCapture, action3, action2);
+                    original = comparand;
+                    Action<Uri, Bitmap> remaining = (Action<Uri, Bitmap>)Delegate.Remove(original, value);
+                    comparand = Interlocked.CompareExchange(ref this._handleImageCapture, remaining, original);
                 }
-                while (!ReferenceEquals(comparand, action2));
+                while (!ReferenceEquals(comparand, original));
             }
         }
 
@@ -75,8 +75,7 @@ namespace Selvonex.Web
         public void Create(string pUrl)
         {
             this._htmlUrl = pUrl;
-            ThreadStart start = new ThreadStart(this.CaptureImage);
-            this._thread = new Thread(start);
+            this._thread = new Thread(this.CaptureImage);
             lock (_captureThreads)
             {
                 _captureThreads.Add(this._thread);
@@ -104,7 +103,7 @@ namespace Selvonex.Web
                 AllowNavigation = false
             })
             {
-                browser.NewWindow += new CancelEventHandler(HtmlCapture.OnNewWindow);
+                browser.NewWindow += OnNewWindow;
                 browser.Navigate(this._htmlUrl);
                 // Pumps messages on this thread until loading is done; navigation only progresses
                 // while messages are processed.

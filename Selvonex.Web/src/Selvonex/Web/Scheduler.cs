@@ -23,12 +23,11 @@ namespace Selvonex.Web
 
         private static void Schedule(ScheduledTask task)
         {
-            DateTime expires = DateTime.Now;
             EnsureKeepAlive();
             if (HttpRuntime.Cache[task.Key] == null)
             {
                 // Absolute expiry of now plus Minutes; the removal callback is the timer tick.
-                HttpRuntime.Cache.Add(task.Key, task, null, expires.AddMinutes((double)task.Minutes), Cache.NoSlidingExpiration, CacheItemPriority.NotRemovable, new CacheItemRemovedCallback(Scheduler.OnTaskRemoved));
+                HttpRuntime.Cache.Add(task.Key, task, null, DateTime.Now.AddMinutes(task.Minutes), Cache.NoSlidingExpiration, CacheItemPriority.NotRemovable, OnTaskRemoved);
                 // Mono's cache stops its expiry timer once no entry is left to expire and then
                 // expires an entry only when it is read, so the task reads its entry every
                 // interval until it is removed.
@@ -51,7 +50,7 @@ namespace Selvonex.Web
                 if (!isRunning)
                 {
                     isRunning = true;
-                    ThreadPool.QueueUserWorkItem(new WaitCallback(Scheduler.KeepAlive));
+                    ThreadPool.QueueUserWorkItem(KeepAlive);
                 }
             }
         }
@@ -88,31 +87,31 @@ namespace Selvonex.Web
             ThreadPool.QueueUserWorkItem(_ => Tick((ScheduledTask)value));
         }
 
-        private static void Tick(ScheduledTask state)
+        private static void Tick(ScheduledTask task)
         {
-            state.Timer.Dispose();
-            DateTime theDate = DateTime.Now;
+            task.Timer.Dispose();
+            DateTime tickTime = DateTime.Now;
             // The callback runs only if the task's stored time is in the past; Expires then moves
             // to now.
-            if (state.Expires < DateTime.Now)
+            if (task.Expires < DateTime.Now)
             {
-                if (state.Callback != null)
+                if (task.Callback != null)
                 {
                     // A callback that throws is logged; the task is still rescheduled below.
                     try
                     {
-                        state.Callback();
+                        task.Callback();
                     }
                     catch (Exception exception)
                     {
                         Selvonex.Core.Debug.Trace.LogError(exception.ToString());
                     }
                 }
-                state.Expires = theDate;
+                task.Expires = tickTime;
             }
             // Rescheduled whatever the removal reason, so a task repeats for the life of the
             // application.
-            Schedule(state);
+            Schedule(task);
         }
 
         public static void Run(int pMinutes, Action pCallbackMethod)
@@ -126,14 +125,14 @@ namespace Selvonex.Web
             {
                 throw new ArgumentNullException(Resource.Exception_Scheduler_CallbackMethod);
             }
-            ScheduledTask state = new ScheduledTask
+            ScheduledTask task = new ScheduledTask
             {
                 Minutes = pMinutes,
                 Key = Guid.NewGuid().ToString(),
                 Callback = pCallbackMethod,
                 Expires = DateTime.Now
             };
-            Schedule(state);
+            Schedule(task);
         }
         #endregion Methods
 

@@ -35,14 +35,14 @@ namespace Selvonex.Web
             this._pair = new Dictionary<string, string>();
             // Splits the query after the leading '?' on '&', dropping empty pieces such as from
             // "a=1&&b=2".
-            string[] strArray = pUri.Query.TrimStart(_urlSplitChar).Split(_urlSplitPath, StringSplitOptions.RemoveEmptyEntries);
-            foreach (string str in strArray)
+            string[] pieces = pUri.Query.TrimStart(_urlSplitChar).Split(_urlSplitPath, StringSplitOptions.RemoveEmptyEntries);
+            foreach (string piece in pieces)
             {
-                string[] strArray2 = str.Split(new char[] { '=' }, 2);
-                string key = strArray2[0];
+                string[] keyAndValue = piece.Split(new char[] { '=' }, 2);
+                string key = keyAndValue[0];
                 // A piece without '=' uses the key as its value, so "?flag" gives flag=flag; the
                 // value runs from the first '=', so "a=b=c" gives a="b=c".
-                string str3 = (strArray2.Length == 2) ? HttpUtility.UrlDecode(strArray2[1]) : key;
+                string value = (keyAndValue.Length == 2) ? HttpUtility.UrlDecode(keyAndValue[1]) : key;
                 // Strips an "amp;" prefix left by HTML-encoded ampersands, so "&amp;x=1" yields
                 // key x; the key itself must be longer than those four characters.
                 if ((key.Length > 4) && key.Substring(0, 4).Equals("amp;", StringComparison.OrdinalIgnoreCase))
@@ -53,7 +53,7 @@ namespace Selvonex.Web
                 {
                     // Keys and values pass through WebUtilities.XssClean; repeated keys keep the
                     // last value.
-                    this._pair[WebUtilities.XssClean(key)] = WebUtilities.XssClean(str3);
+                    this._pair[WebUtilities.XssClean(key)] = WebUtilities.XssClean(value);
                 }
             }
             // Order here is the dictionary's enumeration order after parsing.
@@ -136,16 +136,16 @@ namespace Selvonex.Web
         /// <summary>
         /// With the flag set, the whole URL is HTML-attribute-encoded for use inside markup.
         /// </summary>
-        public string ToString(bool pUseHtmlAttribudeEncode)
+        public string ToString(bool pUseHtmlAttributeEncode)
         {
             StringBuilder builder = new StringBuilder(this._url);
-            string[] values = this._sortList.Select(new Func<string, string>(this.FormatPair)).ToList<string>().ToArray();
+            string[] values = this._sortList.Select(this.FormatPair).ToArray();
             if (values.Length > 0)
             {
                 builder.Append("?");
                 builder.Append(string.Join("&", values));
             }
-            if (!pUseHtmlAttribudeEncode)
+            if (!pUseHtmlAttributeEncode)
             {
                 return builder.ToString();
             }
@@ -154,10 +154,9 @@ namespace Selvonex.Web
 
         private string FormatPair(string pKey)
         {
-            string format = "{0}={1}";
             // Keys are path-style encoded (UrlPathEncode leaves '&' and '=' as they are); values
             // are escaped fully, a space as %20.
-            return string.Format(format, HttpUtility.UrlPathEncode(pKey), Uri.EscapeDataString(this._pair[pKey] ?? string.Empty));
+            return string.Format("{0}={1}", HttpUtility.UrlPathEncode(pKey), Uri.EscapeDataString(this._pair[pKey] ?? string.Empty));
         }
         #endregion Methods
     }

@@ -40,7 +40,6 @@ namespace Selvonex.Web
 
         public static T Instance(string configurationLocation)
         {
-            XmlTextReader reader = null;
             if (string.IsNullOrEmpty(configurationLocation))
             {
                 throw new ArgumentNullException(Resource.Exception_ArgumentNullConfigurationName);
@@ -58,16 +57,16 @@ namespace Selvonex.Web
                 }
                 try
                 {
-                    using (reader = new XmlTextReader(fullPath))
+                    using (XmlTextReader reader = new XmlTextReader(fullPath))
                     {
                         // External entities and DTDs are not resolved while reading.
                         reader.XmlResolver = null;
                         XmlSerializer serializer = new XmlSerializer(typeof(T));
-                        T theT = (T)serializer.Deserialize(reader);
-                        theT.m_file = fullPath;
+                        T configuration = (T)serializer.Deserialize(reader);
+                        configuration.m_file = fullPath;
                         // The file dependency evicts the entry when the file changes, so the next
                         // call reloads it.
-                        HttpRuntime.Cache.Add(configurationLocation, theT, new CacheDependency(fullPath), Cache.NoAbsoluteExpiration, Cache.NoSlidingExpiration, CacheItemPriority.Normal, null);
+                        HttpRuntime.Cache.Add(configurationLocation, configuration, new CacheDependency(fullPath), Cache.NoAbsoluteExpiration, Cache.NoSlidingExpiration, CacheItemPriority.Normal, null);
                     }
                 }
                 catch (Exception)
@@ -75,10 +74,9 @@ namespace Selvonex.Web
                     // On any read or parse failure a default instance is cached as not removable,
                     // with the same file dependency, so a file that appears or is mended later is
                     // read; Save writes to the same path.
-                    T theT = new T();
-                    theT.m_file = fullPath;
-                    T local = theT;
-                    HttpRuntime.Cache.Add(configurationLocation, local, new CacheDependency(fullPath), Cache.NoAbsoluteExpiration, Cache.NoSlidingExpiration, CacheItemPriority.NotRemovable, null);
+                    T configuration = new T();
+                    configuration.m_file = fullPath;
+                    HttpRuntime.Cache.Add(configurationLocation, configuration, new CacheDependency(fullPath), Cache.NoAbsoluteExpiration, Cache.NoSlidingExpiration, CacheItemPriority.NotRemovable, null);
                 }
             }
             // Re-read from the cache rather than the local variable, so a concurrent loader's

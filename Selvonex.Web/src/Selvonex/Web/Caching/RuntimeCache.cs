@@ -44,19 +44,19 @@ namespace Selvonex.Web.Caching
         {
             object value = null;
             // Unlocked read first so a cache hit never waits on the lock.
-            object obj2 = HttpRuntime.Cache[key];
-            if (obj2 != null)
+            object cached = HttpRuntime.Cache[key];
+            if (cached != null)
             {
-                return obj2;
+                return cached;
             }
             lock (_thisLock)
             {
                 // Re-read under the lock: another thread may have added the value between the
                 // first check and taking the lock, and the creator must not run twice.
-                obj2 = HttpRuntime.Cache[key];
-                if (obj2 != null)
+                cached = HttpRuntime.Cache[key];
+                if (cached != null)
                 {
-                    value = obj2;
+                    value = cached;
                 }
                 else
                 {
@@ -68,10 +68,10 @@ namespace Selvonex.Web.Caching
 
         public T Get<T>(string pKey)
         {
-            object objA = HttpRuntime.Cache[pKey];
-            if (objA != null)
+            object cached = HttpRuntime.Cache[pKey];
+            if (cached != null)
             {
-                return (T)objA;
+                return (T)cached;
             }
             return default(T);
         }

@@ -67,20 +67,20 @@ namespace Selvonex.Web.Caching
                 throw new ApplicationException(Resource.Exception_CannotGetSessionState);
             }
             // Fast path outside the lock; a hit returns at once.
-            object obj2 = session[key];
-            if (obj2 != null)
+            object cached = session[key];
+            if (cached != null)
             {
-                return obj2;
+                return cached;
             }
             object value = null;
             lock (session.SyncRoot)
             {
                 // Checked again under SyncRoot so two concurrent requests on one session do not
                 // both run valueCreator.
-                obj2 = session[key];
-                if (obj2 != null)
+                cached = session[key];
+                if (cached != null)
                 {
-                    value = obj2;
+                    value = cached;
                 }
                 else
                 {
@@ -102,12 +102,12 @@ namespace Selvonex.Web.Caching
             {
                 throw new ApplicationException(Resource.Exception_CannotGetSessionState);
             }
-            object obj2 = session[pKey];
-            if (obj2 != null)
+            object cached = session[pKey];
+            if (cached != null)
             {
                 // A stored value of another type throws InvalidCastException here, while a missing
                 // key gives default(T).
-                return (T)obj2;
+                return (T)cached;
             }
             return default(T);
         }
