@@ -28,12 +28,10 @@ internal static class UserAgentResolver
 	/// </summary>
 	public static string Resolve(HttpRequest request)
 	{
-		Func<HttpRequest, string> spyCheck=null;
 		string user_agent=string.Empty;
 
 		foreach(var check in _checkers)
 		{
-			spyCheck=check;
 
 			user_agent=check(request);
 
