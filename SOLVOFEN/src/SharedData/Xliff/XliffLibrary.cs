@@ -49,9 +49,9 @@ namespace SOLVOFEN.SharedData.Xliff
       /// </summary>
       public static XliffDocument FromXliff(string xmlDocument)
          {
-         using (var stringWriter = new StringReader(XmlTools.GetXsltTransformResult(xmlDocument, _fromXliff)))
+         using (var stringReader = new StringReader(XmlTools.GetXsltTransformResult(xmlDocument, _fromXliff)))
             {
-            var xmlTextReader = new XmlTextReader(stringWriter);
+            var xmlTextReader = new XmlTextReader(stringReader);
             var xliffDocument = new XliffDocument();
             while (xmlTextReader.Read())
                {
