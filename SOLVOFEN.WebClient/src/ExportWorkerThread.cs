@@ -6,6 +6,7 @@ using System.Threading;
 using Selvonex.Core.Threading;
 using Selvonex.Web.Remoting;
 using SOLVOFEN.Logging;
+using SOLVOFEN.SharedData;
 using SOLVOFEN.SharedData.POCOs;
 
 namespace SOLVOFEN.WebClient
@@ -127,15 +128,15 @@ namespace SOLVOFEN.WebClient
                 while (ms.Position < ms.Length)
                 {
                     byte[] chunkedBytes;
-                    if (index + 1048576 > ms.Length)
+                    if (index + Constants.CHUNKED_SIZE_LIMIT > ms.Length)
                     {
                         chunkedBytes = new byte[(int)ms.Length - index];
                         ms.Read(chunkedBytes, 0, ((int)ms.Length - index));
                     }
                     else
                     {
-                        chunkedBytes = new byte[1048576];
-                        ms.Read(chunkedBytes, 0, 1048576);
+                        chunkedBytes = new byte[Constants.CHUNKED_SIZE_LIMIT];
+                        ms.Read(chunkedBytes, 0, Constants.CHUNKED_SIZE_LIMIT);
                     }
 
                     pieces.Add(index, chunkedBytes);
@@ -224,7 +225,7 @@ namespace SOLVOFEN.WebClient
                                     continue;
 
                                 //Hardcore settings over here 
-                                if (currentDocument.Contents.Length >= 4 * 1024 * 1024)
+                                if ((ulong)currentDocument.Contents.Length >= Constants.TRANSFER_SIZE_LIMIT)
                                 {
                                     SendChunkedDocument(exportWorkerThreadArguments.Plugin, currentDocument,
                                         ProjectId, quoteId, userName);
@@ -243,7 +244,7 @@ namespace SOLVOFEN.WebClient
 
                             var total = ComputeTotal();
                             // Integer percentage of visited nodes, e.g. 30 of 120 gives 25.
-                            ExportProgress = (int)(((float)ExportedDocuments / (float)total) * 100);
+                            ExportProgress = (int)(((float)ExportedDocuments / total) * 100);
 
                             //attempt to lookup and determine if the next file will exceed.
                             if (index < keyValuePair.Value.Count - 1)
@@ -255,12 +256,12 @@ namespace SOLVOFEN.WebClient
                                 // Flags a flush when adding the next document would push the batch
                                 // past 5 MB, so the current batch is sent before it grows too
                                 // large.
-                                breakOutOnSizeExceed = (currentDocumentsSize + size) > (5 * 1024 * 1024);
+                                breakOutOnSizeExceed = (currentDocumentsSize + size) > Constants.MAX_TRANSFER_SIZE_LIMIT;
                             }
                         }
 
                         //We are conservative here. 98 is the max records but we try to account for the added XLF overhead
-                        if (!breakOutOnSizeExceed && documentsCount < 96 && currentDocumentsSize < (4 * 1024 * 1024))
+                        if (!breakOutOnSizeExceed && documentsCount < Constants.MAX_TRANSFER_COUNT_LIMIT && currentDocumentsSize < Constants.TRANSFER_SIZE_LIMIT)
                             continue;
 
                         //take a small break

@@ -72,7 +72,7 @@ namespace SOLVOFEN.WebClient
 
                             ImportedDocuments++;
 
-                            ImportProgress = (int)(((float)ImportedDocuments / (float)totalImportedLocalDocs) * 100);
+                            ImportProgress = (int)(((float)ImportedDocuments / totalImportedLocalDocs) * 100);
                         }
                     }
 

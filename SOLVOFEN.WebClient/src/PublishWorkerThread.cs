@@ -51,7 +51,7 @@ namespace SOLVOFEN.WebClient
                             PublishedDocuments++;
 
                             // Percentage of documents received so far, not of the whole quote.
-                            PublishProgress = (int) (((float) PublishedDocuments/(float) totalDocs)*100);
+                            PublishProgress = (int) (((float) PublishedDocuments/totalDocs)*100);
                         }
                     }
 
