@@ -67,7 +67,7 @@ namespace AlmeFen.Controllers
             }
             catch (Exception ex)
             {
-                Log(string.Format("{0} {1} {2}|| {3} Index()", 4, CultureInfo.InvariantCulture, ex.Message, ex.InnerException));
+                Log(string.Format("{0} {1} {2}|| {3} Index()", (int)enumLogging.Exception, CultureInfo.InvariantCulture, ex.Message, ex.InnerException));
                 // Rethrown with throw; so the original stack trace is kept.
                 throw;
             }

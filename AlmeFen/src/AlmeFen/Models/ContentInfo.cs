@@ -30,7 +30,7 @@ namespace AlmeFen.Models
                 Name = this.content.Name;
                 // Only types deriving from PageData are reported as "Page"; every other content
                 // type is reported as "Block".
-                ContentType = ((IContent)this.content).GetType().IsSubclassOf(typeof(PageData)) ? "Page" : "Block";
+                ContentType = this.content.GetType().IsSubclassOf(typeof(PageData)) ? "Page" : "Block";
 
                 // One entry per stored version across all language branches; the list is empty,
                 // not null, when there are none.

@@ -147,12 +147,12 @@ namespace AlmeFen.Models
                     name = ((IContent)content).Name,
                     TypeId = ((IContent)content).ContentTypeID.ToString(),
                     TypeName = ((IContent)content).GetType().Name,
-                    propertiesCount = ((IContentData)(IContent)content).Property.Count.ToString(),
+                    propertiesCount = content.Property.Count.ToString(),
                     id = ((IContent)content).ContentLink.ID.ToString()
                 };
 
             // Each property goes through ToTransUnit, so blocks inside it produce nested items.
-            foreach (PropertyData prop in ((IContentData)(IContent)content).Property)
+            foreach (PropertyData prop in content.Property)
             {
                 xliffContent.transUnits.Add(prop.ToTransUnit());
             }
@@ -177,7 +177,7 @@ namespace AlmeFen.Models
                     id = "BlockContent"
                 };
 
-            foreach (PropertyData prop in ((ContentData)content).Property)
+            foreach (PropertyData prop in content.Property)
             {
                 xliffContent.transUnits.Add(prop.ToTransUnit());
             }

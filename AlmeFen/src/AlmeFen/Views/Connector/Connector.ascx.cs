@@ -43,7 +43,7 @@ namespace AlmeFen.Views.Connector
         protected void Page_Load(object sender, EventArgs e)
         {
             // Every load of the control appends a line, so the file grows with each view.
-            Log(2 + " Connector loaded " + "Load()");
+            Log(AlmeFen.Models.ClsLog.LEVEL_INFO + " Connector loaded " + "Load()");
         }
     }
 }
