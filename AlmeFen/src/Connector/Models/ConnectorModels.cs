@@ -554,28 +554,28 @@ namespace Connector.Models
 
                 if (doOverride)
                 {
-                    foreach (var pictureNode in treeRoot)
+                    foreach (var paneNode in treeRoot)
                     {
                         // The pane nodes returned by the remote service carry the pane names as IDs.
                         // The cached root lists are stored under the key "0".
-                        if (pictureNode.ID == CONTENT_TYPE_DOCUMENTS &&
+                        if (paneNode.ID == CONTENT_TYPE_DOCUMENTS &&
                             _tree.Count() > 0)
                         {
-                            pictureNode.Children = _tree[@"0"];
+                            paneNode.Children = _tree[@"0"];
                         }
-                        else if (pictureNode.ID == CONTENT_TYPE_BLOCKS &&
+                        else if (paneNode.ID == CONTENT_TYPE_BLOCKS &&
                             _blockTree.Count() > 0)
                         {
-                            pictureNode.Children = _blockTree[@"0"];
+                            paneNode.Children = _blockTree[@"0"];
                         }
 
 
                         // Status is set only on the first level under each pane. Deeper levels get it
                         // when expanded through GetChildren.
-                        foreach (var nodes in pictureNode.Children)
+                        foreach (var node in paneNode.Children)
                         {
                         
-                            nodes.Status = ((selectedNodes.Contains(nodes.ID) || selectedPartiallyNodes.Contains(nodes.ID) != true) ? null : "Partially");
+                            node.Status = ((selectedNodes.Contains(node.ID) || selectedPartiallyNodes.Contains(node.ID) != true) ? null : "Partially");
                         }
                     }
                 }
