@@ -33,7 +33,7 @@ namespace Connector.Models
         /// These are static, so they are shared by every instance and request. They hold the root
         /// children from the latest LoadItems call.
         /// </summary>
-        static IEnumerable<ContentData> item = null;
+        static IEnumerable<ContentData> rootPages = null;
         static IEnumerable<IContent> globalBlocksFolder = null;
 
         /// <summary>
@@ -702,7 +702,7 @@ namespace Connector.Models
                 // With no language given, the children are loaded without a language option.
                 if (string.IsNullOrEmpty(sourceLanguageStr))
                 {
-                    item = _contentLoader.GetChildren<PageData>(ContentReference.RootPage);
+                    rootPages = _contentLoader.GetChildren<PageData>(ContentReference.RootPage);
                     globalBlocksFolder = _contentLoader.GetChildren<IContent>(ContentReference.GlobalBlockFolder);
                 }
                 else
@@ -712,7 +712,7 @@ namespace Connector.Models
                     langOptions.Add(LanguageLoaderOption.Specific(langCulture));
                 }
 
-                item = _contentLoader.GetChildren<PageData>(ContentReference.RootPage, langOptions);
+                rootPages = _contentLoader.GetChildren<PageData>(ContentReference.RootPage, langOptions);
 
                 globalBlocksFolder = _contentLoader.GetChildren<IContent>(ContentReference.GlobalBlockFolder, langOptions);
 
@@ -728,9 +728,9 @@ namespace Connector.Models
                 }
 
                 // Pre load pages for root folder
-                if (item != null)
+                if (rootPages != null)
                 {
-                    BindPages(item, "0");
+                    BindPages(rootPages, "0");
                 }
             }
         }
