@@ -25,13 +25,13 @@ namespace SOLVOFEN.WebClient
         /// Opens with FileShare.None, so a concurrent write to the same path fails instead of
         /// interleaving.
         /// </summary>
-        public void FileWrite(string filePath, string messaage, bool append = true)
+        public void FileWrite(string filePath, string message, bool append = true)
         {
             using (var file = new FileStream(filePath, append ? FileMode.Append : FileMode.Create, FileAccess.Write, FileShare.None, 4096, true))
             {
                 using (var writer = new StreamWriter(file))
                 {
-                    writer.WriteLine(messaage);
+                    writer.WriteLine(message);
                 }
             }
         }

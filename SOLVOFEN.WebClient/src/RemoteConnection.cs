@@ -34,7 +34,7 @@ namespace SOLVOFEN.WebClient
 				// If the same module is already registered this returns without setting
 				// _registered, so the scan is repeated on later calls.
 				while (modules.MoveNext())
-					if (modules.Current == (object)_wsseClient) return;
+					if (modules.Current == _wsseClient) return;
 							
 				AuthenticationManager.Register(_wsseClient);
 				_registered = true;
